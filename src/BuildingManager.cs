@@ -346,7 +346,7 @@ public class BuildingManager : MonoBehaviour
 
         InstantiateBuildings(buildingData);
 
-        if (GameManager.ActualGameState != GameManager.GameState.Game)
+        if (GameManager.ActualGameState != GameManager.GameState.Overview)
         {
             // close open windows
             GameManager.CloseOpenWindow();

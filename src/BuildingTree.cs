@@ -20,7 +20,7 @@ public class BuildingTree : BuildingMoveable
     {
         switch (buildingState)
         {
-            case BuildingActionState.Idle:
+            case BuildingActionState.Production:
                 ChangeAppearance();
                 return;
         }

@@ -131,7 +131,7 @@ public class CameraController : MonoBehaviour
         }
     }
 
-    public static void CenterOnPoint(Vector2 position, float time)
+    public static void CenterOnPoint(Vector2 position, float time = 1f)
     {
         // Keeps the current height, so only the horizontal view moves.
         CenterOnPoint(position, time, instance.transform.position.y);

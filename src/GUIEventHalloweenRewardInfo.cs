@@ -69,7 +69,7 @@ public class GUIEventHalloweenRewardInfo : GUIBase
 		if (collectEventMilestone.RewardBuildingID > 0)
 		{
 			GUIItemCount guiitemCount4 = this.InstantiateRewardItem();
-			guiitemCount4.Initialize("Icon_b_" + collectEventMilestone.RewardBuildingID, null);
+			guiitemCount4.Initialize("Icon_b_" + collectEventMilestone.RewardBuildingID, (int?)null);
 			this.rewardItems.Add(guiitemCount4);
 		}
 		// The grid lays out the new children on its next update.

@@ -29,8 +29,8 @@ public class GUIProfileAchievementElement : MonoBehaviour {
         this.labelHeader.text = TranslationManager.GetTranslation("Achievement_head_" + achievement.Name) + " " + TranslationManager.GetTranslation("Achievement_suffix_" + achievement.Level);
         // The count is capped at the goal, e.g. 130/100 shows as 100/100.
         this.labelDescription.text = (achievement.CurrentAmount > achievement.GoalAmount ? achievement.GoalAmount : achievement.CurrentAmount) + "/" + achievement.GoalAmount + " " + TranslationManager.GetTranslation("Achievement_desc_" + achievement.Name);
-        this.progressBar.MaxValue = achievement.GoalAmount as int?;
-        this.progressBar.CurrentValue = achievement.CurrentAmount as int?;
+        this.progressBar.MaxValue = achievement.GoalAmount;
+        this.progressBar.CurrentValue = achievement.CurrentAmount;
 
         // Only one reward is shown, in the order money, diamonds, experience.
         if (achievement.MoneyReward > 0)

@@ -18,14 +18,14 @@ public class GUIWildlifeQuestInfo : GUIBase {
     {
         base.Open();
 
-        // The keys use the lowercased quest type. For example, female_cat gives
-        // "wildlifeQuestInfo_head_female_cat".
+        // The keys use the lowercased quest type. For example, Cat gives
+        // "wildlifeQuestInfo_head_cat".
         labelHead.text = TranslationManager.GetTranslation("wildlifeQuestInfo_head_" 
             + WildlifeQuestManager.ActualWildlifeQuest.Type.ToString().ToLower());
         labelDesc.text = TranslationManager.GetTranslation("wildlifeQuestInfo_desc_"
             + WildlifeQuestManager.ActualWildlifeQuest.Type.ToString().ToLower());
-        // Only female_cat shows "katze". Every other type shows "hund".
-        spriteAnimal.spriteName = WildlifeQuestManager.ActualWildlifeQuest.Type == WildlifeQuestManager.WildlifeQuestType.female_cat ?
+        // Only Cat shows "katze". Every other type shows "hund".
+        spriteAnimal.spriteName = WildlifeQuestManager.ActualWildlifeQuest.Type == WildlifeQuestManager.WildlifeQuestType.Cat ?
             "katze" : "hund";
     }
 

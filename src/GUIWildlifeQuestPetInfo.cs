@@ -47,7 +47,7 @@ public class GUIWildlifeQuestPetInfo : GUIBase {
             string typePlural = TranslationManager.GetTranslation(petType.ToString().ToLower() + "_plural");
             labelHead.text = type + " " + data.Name;
 
-            string nameLabel = TranslationManager.GetTranslation(petType == WildlifeQuestManager.WildlifeQuestType.female_cat ?
+            string nameLabel = TranslationManager.GetTranslation(petType == WildlifeQuestManager.WildlifeQuestType.Cat ?
                 "popup_petInfo_desc_f" : "popup_petInfo_desc_m");
             // The numbered slots are shared across several texts: this one fills 1, 3 and 4, and
             // the production text fills 2, 5 and 6.
@@ -73,7 +73,7 @@ public class GUIWildlifeQuestPetInfo : GUIBase {
             labelRenameDesc.text = renameDesc;
 
             labelRenameCost.text = petConfig.RenameCost.ToString();
-            spriteIcon.spriteName = petType == WildlifeQuestManager.WildlifeQuestType.female_cat ? "katze" : "hund";
+            spriteIcon.spriteName = petType == WildlifeQuestManager.WildlifeQuestType.Cat ? "katze" : "hund";
         }
     }
 

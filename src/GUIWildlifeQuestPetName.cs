@@ -48,7 +48,7 @@ public class GUIWildlifeQuestPetName :GUIBase {
         buttonAccept.isEnabled = true;
         labelDescription.text = TranslationManager.GetTranslation("wildlifeQuestPetName_desc_" 
             + WildlifeQuestManager.ActualWildlifeQuest.Type.ToString().ToLower());
-        spriteAnimal.spriteName = WildlifeQuestManager.ActualWildlifeQuest.Type == WildlifeQuestManager.WildlifeQuestType.female_cat ?
+        spriteAnimal.spriteName = WildlifeQuestManager.ActualWildlifeQuest.Type == WildlifeQuestManager.WildlifeQuestType.Cat ?
             "katze" : "hund";
     }
 
@@ -62,7 +62,7 @@ public class GUIWildlifeQuestPetName :GUIBase {
         // from the current one.
         buttonAccept.isEnabled = false;
         labelDescription.text = TranslationManager.GetTranslation("wildlifeQuestPetName_desc_" + data.PetType.ToString().ToLower());
-        spriteAnimal.spriteName = data.PetType == WildlifeQuestManager.WildlifeQuestType.female_cat ? "katze" : "hund";
+        spriteAnimal.spriteName = data.PetType == WildlifeQuestManager.WildlifeQuestType.Cat ? "katze" : "hund";
     }
 
     #endregion

@@ -1272,7 +1272,7 @@ public class GameManager : MonoBehaviour
         gameState = GameState.Error;
     }
 
-    public static void ShowWaitForNetworkScreen(bool setActive, bool transparent = false)
+    public static void ShowWaitForNetworkScreen(bool setActive = true, bool transparent = false)
     {
         // Tap input is turned off while the wait screen is shown and back on when it is hidden.
         instance.SetClickActive(!setActive);

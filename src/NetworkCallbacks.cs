@@ -1013,7 +1013,7 @@ public static class NetworkCallbacks
 			recipes.Add(recipe);
 		}
 		
-		ProductionManager.SetRecipes(recipes);
+		ProductionManager.SetRecipes(recipes, false);
 	}
 	
 	/// <summary>
@@ -2388,15 +2388,15 @@ public static class NetworkCallbacks
 			RelationsManager.VisitStatusPerDate status;
 			status = new RelationsManager.VisitStatusPerDate();
 			status.Date=key.ToString();
-			// The two flags map to four states: user with friend is Own, user only is
-			// PinUnclicked, friend only is Friend, and neither is None.
+			// The two flags map to four states: user with friend is CompletedVisit, user only is
+			// PlayerVisitedFriend, friend only is FriendVisitedPlayer, and neither is NoVisit.
 			if (statusPerDay.GetBool("user").Value)
 			{
-				status.Visit = statusPerDay.GetBool("friend").Value ? RelationsManager.VisitStatus.Own : RelationsManager.VisitStatus.PinUnclicked;
+				status.Visit = statusPerDay.GetBool("friend").Value ? RelationsManager.VisitStatus.CompletedVisit : RelationsManager.VisitStatus.PlayerVisitedFriend;
 			}
 			else
 			{
-				status.Visit = statusPerDay.GetBool("friend").Value ? RelationsManager.VisitStatus.Friend : RelationsManager.VisitStatus.None;
+				status.Visit = statusPerDay.GetBool("friend").Value ? RelationsManager.VisitStatus.FriendVisitedPlayer : RelationsManager.VisitStatus.NoVisit;
 			}
 			statusList.Add(status);
 		}
@@ -3601,7 +3601,7 @@ public static class NetworkCallbacks
 
         if (data.ContainsKey("tasks"))
         {
-            TaskManager.SetNewTasks(GetTasks(data.GetArray("tasks")));
+            TaskManager.SetNewTasks(GetTasks(data.GetArray("tasks")), false, false, false);
         }
 
         if (data.ContainsKey("storyFinished"))

@@ -536,7 +536,7 @@ public class ProductionManager : MonoBehaviour
                 // display type instead of a storage item.
                 if (!GameManager.ActualVisitedFriendID.HasValue)
                 {
-                    ObjectInfoDisplayManager.CreateFlyingDisplay(displayTransform, amount, "Icon_" + itemID, item.IsSilo ? ObjectInfoDisplayManager.FlyingDisplayType.SiloItem : ObjectInfoDisplayManager.FlyingDisplayType.ShelterItem, new Vector2(70f, 70f));
+                    ObjectInfoDisplayManager.CreateFlyingDisplay(displayTransform, amount, "Icon_" + itemID, item.IsSilo ? ObjectInfoDisplayManager.FlyingDisplayType.SiloProduct : ObjectInfoDisplayManager.FlyingDisplayType.ShelterProduct, new Vector2(70f, 70f));
                 }
                 else
                 {

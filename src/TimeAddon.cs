@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 
-public class TimeAddon
+public static class TimeAddon
 {
 
     public enum TimeFormatOptions
@@ -45,7 +45,7 @@ public class TimeAddon
     /// Negative values within range are shown as zero; values whose magnitude exceeds 2400 hours
     /// (8,640,000 seconds) come back as the plain number.
     /// </summary>
-    public static string ConvertSecondsToTimeString(int seconds, TimeFormatOptions timeFormatOption,
+    public static string ConvertSecondsToTimeString(this int seconds, TimeFormatOptions timeFormatOption = TimeFormatOptions.HoursMinutesSeconds,
                                                     bool formatWithTokens = false)
     {
         // The largest unit of each format is cast from the Total value, so it carries the

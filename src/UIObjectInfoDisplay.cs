@@ -200,7 +200,7 @@ public class UIObjectInfoDisplay : MonoBehaviour {
     }
   }
 
-  public void SetMoveAction(Vector3 moveChange, float moveTimer, bool destroyAfterMove) {
+  public void SetMoveAction(Vector3 moveChange, float moveTimer, bool destroyAfterMove = false) {
     // moveTimer must be positive; at zero the per-second step is infinite and the move check never
     // runs.
     MoveChangePerSecond = moveChange / moveTimer;
