@@ -38,7 +38,7 @@ public class NetworkManager : MonoBehaviour {
     }
     public static string BaseGameURL {
         get {
-            return IsDevServer ? "https://dev.gameserver.example/" : "https://app.gameserver.example/";
+            return System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? (IsDevServer ? "https://dev.gameserver.example/" : "https://app.gameserver.example/");
         }
     }
 

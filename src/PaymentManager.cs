@@ -35,7 +35,7 @@ public class PaymentManager : MonoBehaviour
 	#region Properties
 
 	public static List<PaymentItem> PaymentItems { get; private set; }
-	private static string paymentURL { get { return "https://pay.example/mobile/mobilepay.php"; } }
+	private static string paymentURL { get { return (System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://pay.example/mobile/") + "mobilepay.php"; } }
 	private static string secretKey { get { return "SECRET_KEY_PLACEHOLDER"; } }
 	private static int payArtID { get { int payID_GooglePay = 71; return payID_GooglePay; } }
     private static string savedPackageID { get { return PlayerPrefs.GetString("savedPackageID", string.Empty); } set { PlayerPrefs.SetString("savedPackageID", value); } }
