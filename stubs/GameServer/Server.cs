@@ -125,6 +125,7 @@ namespace GameServer
                 {
                     context.Response.StatusCode = 404;
                 }
+                context.Response.ContentLength64 = bytes.Length;
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 context.Response.Close();
             }

@@ -90,10 +90,11 @@ namespace UnityEngine
             Console.WriteLine("[OpenURL] " + url);
         }
 
-        /// <summary>Calls OnApplicationQuit on the behaviours and tells the start to stop.</summary>
+        /// <summary>Calls OnApplicationQuit on the behaviours, writes PlayerPrefs and tells the start to stop.</summary>
         public static void Quit()
         {
             Engine.Broadcast("OnApplicationQuit", new object[0]);
+            PlayerPrefs.Save();
             Engine.QuitRequested = true;
         }
 

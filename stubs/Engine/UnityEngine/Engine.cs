@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -11,7 +12,7 @@ namespace UnityEngine
     /// <list type="bullet">
     /// <item><see cref="SceneBuilder"/>: builds the named scene's objects (called by <see cref="LoadScene"/> and Application.LoadLevel).</item>
     /// <item><see cref="LoadScene"/>: ends the scene's objects (not DontDestroyOnLoad ones), builds the scene with Awake held back,
-    /// fills the still-null serialized references with placeholders, then wakes the objects (Awake, OnEnable).</item>
+    /// then wakes the objects (Awake, OnEnable). The builder calls <see cref="FillSerializedFields"/> once its objects stand.</item>
     /// <item><see cref="RunFrame"/> / <see cref="Run"/>: one frame / frames for that many simulated seconds.</item>
     /// <item><see cref="Touch"/>, <see cref="PressKey"/>, <see cref="PointAt"/>: the player's input for the next frame.</item>
     /// <item><see cref="Objects"/>, <see cref="Exceptions"/>, <see cref="QuitRequested"/>, <see cref="Reset"/>.</item>
@@ -103,30 +104,27 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Runs frames until the simulated clock has moved on by that many seconds.</summary>
+        /// <summary>Runs frames until the simulated clock has moved on by that many (unscaled) seconds.</summary>
         public static void Run(float seconds)
         {
-            float end = Time.time + seconds - Time.fixedStep / 2f;
-            while (Time.time < end)
+            float end = Time.realtimeSinceStartup + seconds - Time.fixedStep / 2f;
+            while (Time.realtimeSinceStartup < end)
                 RunFrame();
         }
 
-        /// <summary>Ends the scene's objects (keeping DontDestroyOnLoad ones), builds the scene anew and wakes it.</summary>
+        /// <summary>Ends the scene's objects (keeping DontDestroyOnLoad ones), builds the scene anew (Awake held back) and wakes it.</summary>
         public static void LoadScene(string name)
         {
             foreach (GameObject go in objects.ToArray())
                 if (ReferenceEquals(go.transform.parent, null) && !go.keepOnLoad)
                     DestroyNow(go);
             Application.loadedLevelName = name;
+            // Loaded prefabs may point at the old scene's managers, so they are loaded afresh.
+            Resources.Forget();
             wakeHeld++;
             try
             {
                 SceneBuilder(name);
-                foreach (GameObject go in objects)
-                    go.isSceneObject = !go.isPlaceholder;
-                foreach (GameObject go in objects.ToArray())
-                    foreach (Component c in go.components.ToArray())
-                        Placeholders.Fill(c);
             }
             finally
             {
@@ -135,6 +133,21 @@ namespace UnityEngine
             foreach (GameObject go in objects.ToArray())
                 if (go.activeInHierarchy)
                     Activate(go, false);
+            // Objects destroyed while waking never get to their first frame.
+            ProcessDestroys();
+        }
+
+        /// <summary>
+        /// Fills the still-null serialized fields of the scene's components (see Placeholders): the scene builder calls
+        /// it once its objects stand, then sets what the editor would have set differently.
+        /// </summary>
+        public static void FillSerializedFields()
+        {
+            foreach (GameObject go in objects)
+                go.isSceneObject = !go.isPlaceholder;
+            foreach (GameObject go in objects.ToArray())
+                foreach (Component c in go.components.ToArray())
+                    Placeholders.Fill(c);
         }
 
         /// <summary>Ends every object (DontDestroyOnLoad ones too) and resets time and input: a fresh start.</summary>
@@ -368,7 +381,9 @@ namespace UnityEngine
         internal static void Report(Exception e)
         {
             Exceptions.Add(e);
-            Debug.Emit(e.GetType().Name + ": " + e.Message, e.StackTrace, LogType.Exception);
+            string trace = e.StackTrace ?? "";
+            string where = trace.Split('\n').Select(line => line.Trim()).FirstOrDefault(line => !line.StartsWith("at System.", StringComparison.Ordinal)) ?? "";
+            Debug.Emit(e.GetType().Name + ": " + e.Message + " (" + where + ")", trace, LogType.Exception);
         }
 
         #endregion

@@ -8,12 +8,14 @@ namespace UnityEngine
     /// <summary>
     /// The editor's serialized data can't be had. Each still-null serialized field of a game component (public or
     /// [SerializeField], inherited private ones too) is filled as Unity's loading would leave it:
-    /// a reference of a Component or GameObject type gets a placeholder, a blank child object carrying a component
-    /// of the declared type (itself filled the same way), unless a real scene object (the start's managers,
-    /// windows, cameras) carries that type, then it points there; an asset reference (clip, material, texture)
-    /// gets a blank asset; as in Unity, a list or array is never null (empty), a text is "" and a [Serializable]
-    /// class gets an instance (its fields filled alike). Abstract types are left alone, and so are the
-    /// stand-ins' own types.
+    /// - a Component or GameObject reference gets a placeholder: a blank child object carrying a component of the
+    ///   declared type (itself filled the same way), or, for a field named *prefab*, a placeholder prefab outside
+    ///   the scene; if a real scene object (the start's managers, windows, cameras) carries the type, it points there;
+    /// - an asset reference (clip, material, texture) gets a blank asset;
+    /// - as in Unity, a list or array is never null (empty), a text is "" and a [Serializable] class gets an
+    ///   instance (its fields filled alike).
+    /// An abstract stand-in type (UITweener) gets its first concrete kind by name; the game's abstract types are
+    /// left alone, and so are the stand-ins' own fields.
     /// </summary>
     internal static class Placeholders
     {
@@ -29,6 +31,14 @@ namespace UnityEngine
             go.transform.localRotation = Quaternion.identity;
             go.transform.localScale = Vector3.one;
             go.layer = parent.gameObject.layer;
+            return go;
+        }
+
+        /// <summary>A placeholder prefab: outside the scene, never live itself; Instantiate makes live copies.</summary>
+        private static GameObject CreatePrefab(string name)
+        {
+            GameObject go = new GameObject(name, true);
+            go.isPlaceholder = true;
             return go;
         }
 
@@ -57,7 +67,7 @@ namespace UnityEngine
 
         private static bool IsSerialized(FieldInfo field)
         {
-            if (field.IsInitOnly || (field.Attributes & FieldAttributes.NotSerialized) != 0 || field.FieldType.IsAbstract)
+            if (field.IsInitOnly || (field.Attributes & FieldAttributes.NotSerialized) != 0 || (field.FieldType.IsAbstract && field.FieldType.Assembly != engineAssembly))
                 return false;
             return field.IsPublic || field.IsDefined(typeof(SerializeField), false);
         }
@@ -93,16 +103,26 @@ namespace UnityEngine
             Component real = FindReal(type);
             if (real != null)
                 return real;
-            GameObject go = Create(field.Name, holder.transform);
+            GameObject go = field.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 ? CreatePrefab(field.Name) : Create(field.Name, holder.transform);
             if (type == typeof(GameObject))
                 return go;
-            return go.GetComponent(type);
+            return go.GetComponent(type.IsAbstract ? StandIn(type) : type);
+        }
+
+        /// <summary>For an abstract stand-in type (a tweener), its first concrete kind by name.</summary>
+        private static Type StandIn(Type type)
+        {
+            Type found = null;
+            foreach (Type t in engineAssembly.GetTypes())
+                if (type.IsAssignableFrom(t) && !t.IsAbstract && (found == null || string.CompareOrdinal(t.Name, found.Name) < 0))
+                    found = t;
+            return found;
         }
 
         /// <summary>The one real scene object (the start's managers, windows, cameras) carrying that component type.</summary>
         private static Component FindReal(Type type)
         {
-            if (type == typeof(GameObject) || type == typeof(Transform))
+            if (type == typeof(GameObject) || type == typeof(Transform) || typeof(Collider).IsAssignableFrom(type))
                 return null;
             Component found = null;
             foreach (GameObject go in Engine.Objects)
@@ -199,6 +219,14 @@ namespace UnityEngine
                 foreach (object item in (System.Collections.IList)value)
                     list.Add(CopyValue(item, map, false));
                 return list;
+            }
+            // An instance of a [Serializable] class of the game is copied too, its references pointed at the copies.
+            if (value != null && value.GetType().IsClass && value.GetType().IsSerializable && value.GetType().Assembly != typeof(object).Assembly && !(value is Object) && !(value is Delegate))
+            {
+                object copy = Activator.CreateInstance(value.GetType(), true);
+                foreach (FieldInfo field in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    field.SetValue(copy, CopyValue(field.GetValue(value), map, true));
+                return copy;
             }
             return value;
         }

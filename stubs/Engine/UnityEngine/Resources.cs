@@ -6,8 +6,9 @@
 // Every key is optional; a component is a type name (the game's, or UnityEngine's). "fields" sets the fields
 // the editor would have set on the object's components, by name: { "IsSilo": true, "Models": ["Model_0"],
 // "fields": [{ "FieldTrans": "Field_0_0" }], "finishedDisplay": null }; a text stands for the object of that name
-// in the prefab (or its component of the field's type), a list for a list or array, a JSON object for a plain
-// serializable class, null for a reference the editor left empty. Load turns the file into a template
+// in the prefab (or its component of the field's type; "A/B" is the child B of the root's child A) or an asset
+// (a blank one of that name), a list for a list or array, a JSON object for a plain serializable class, null for
+// a reference the editor left empty. Load turns the file into a template
 // GameObject outside the scene (Instantiate makes live copies); the references still null, other than those
 // given as null, are filled with placeholders. Anything else (audio clips, materials, textures, atlases, or a path with no file) loads as a
 // blank placeholder of the requested type; an untyped Load of a path with no file gives a placeholder GameObject.
@@ -46,6 +47,11 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object
         {
             return (T)Load(path, typeof(T));
+        }
+
+        internal static void Forget()
+        {
+            loaded.Clear();
         }
 
         /// <summary>Nothing is held beyond what Load caches, so there is nothing to free.</summary>
@@ -138,6 +144,8 @@ namespace UnityEngine
                 GameObject named = FindNamed(root, value.GetString());
                 return type == typeof(GameObject) ? named : (object)named.GetComponent(type);
             }
+            if (typeof(Object).IsAssignableFrom(type))
+                return Load(value.GetString(), type);
             if (value.ValueKind == JsonValueKind.Array)
             {
                 Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
@@ -165,8 +173,17 @@ namespace UnityEngine
             return System.Convert.ChangeType(value.ValueKind == JsonValueKind.String ? value.GetString() : (object)(value.ValueKind == JsonValueKind.Number ? value.GetDouble() : value.GetBoolean()), type, System.Globalization.CultureInfo.InvariantCulture);
         }
 
+        /// <summary>The object of that name in the prefab, or at that path ("Plot0/Sign") below the prefab's root.</summary>
         private static GameObject FindNamed(GameObject go, string name)
         {
+            int slash = name.IndexOf('/');
+            if (slash >= 0)
+            {
+                foreach (Transform child in go.transform.children)
+                    if (child.name == name.Substring(0, slash))
+                        return FindNamed(child.gameObject, name.Substring(slash + 1));
+                return null;
+            }
             if (go.name == name)
                 return go;
             foreach (Transform child in go.transform.children)
