@@ -151,7 +151,8 @@ public class AmbientAnimalWildlifeDeer : AmbientAnimal
 
     protected override void SetNewAction()
     {
-        if (WildlifeQuestManager.ActualWildlifeQuest.TimeFeedingStart < 0)
+        // The quest is gone once the deer has starved, until the next quest replaces the deer.
+        if (WildlifeQuestManager.ActualWildlifeQuest != null && WildlifeQuestManager.ActualWildlifeQuest.TimeFeedingStart < 0)
         {
         }
     }

@@ -53,11 +53,13 @@ public class GUIBuild : GUIBase
     }
 
     /// <summary>
-    /// Handles the cancel button: puts the selected building back where it was last placed.
+    /// Handles the cancel button: puts the selected building back where it was last placed and
+    /// forgets the shop entry it was bought as.
     /// </summary>
     public void OnClickCancel()
     {
         GameManager.BuildModeCancel();
+        ShopManager.CancelItem();
         this.DisableButtons();
     }
 

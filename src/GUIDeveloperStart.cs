@@ -81,5 +81,8 @@ public class GUIDeveloperStart : GUIBase
 
 	public void OnStart()
 	{
+		PlayerPrefs.SetString("SSID", this.inputSSID.value);
+		PlayerPrefs.Save();
+		Application.LoadLevel("Game");
 	}
 }

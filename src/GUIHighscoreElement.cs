@@ -45,5 +45,6 @@ public class GUIHighscoreElement : MonoBehaviour
 	
 	public void OnClickSendMessage()
 	{
+		MessageManager.Initialize(PlayerName);
 	}
 }

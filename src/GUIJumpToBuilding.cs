@@ -68,7 +68,7 @@ public class GUIJumpToBuilding : MonoBehaviour
                     {
                         GameManager.CloseOpenWindow();
 
-                        building.Action();
+                        building.Action(false);
                     }
                     else
                     {

@@ -79,7 +79,7 @@ public class GUILevelupMenu : GUIBase
         // that many slots exist.
         for (int i = 0; i < itemRewardDisplays.Count; i++)
         {
-            if (i < LevelupManager.LevelupItems.Count)
+            if (LevelupManager.LevelupItems != null && i < LevelupManager.LevelupItems.Count)
             {
                 itemRewardDisplays[i].gameObject.SetActive(true);
                 TweenScale tween = itemRewardDisplays[i].GetComponent<TweenScale>();

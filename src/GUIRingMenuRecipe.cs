@@ -168,8 +168,8 @@ public class GUIRingMenuRecipe : UIDragDropItem {
         // The level is checked again at drop time, because the player's level can change after the
         // menu opened.
         if (surface == DropArea && enoughLevel) {
-            // This delegate must be set, and it runs before the production request is sent.
-            ReleasedInAreaAction.Execute();
+            // The tutorial's delegate (set only during the tutorial) runs before the production request is sent.
+            if (ReleasedInAreaAction != null) ReleasedInAreaAction.Execute();
 
             ((GUIRingMenu)GameManager.GetGUIElement(typeof(GUIRingMenu))).ProduceItem(Data);
         }

@@ -1601,6 +1601,7 @@ public class GameManager : MonoBehaviour
         // destroyed GameManager after a level reload.
         SetClickActive(false);
         SetMoveActive(false);
+        InputManager.Release -= Release;
     }
 
     #endregion

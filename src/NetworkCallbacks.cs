@@ -1623,6 +1623,7 @@ public static class NetworkCallbacks
 	public static void SkipTruckTravelTimeCallback(IJsonResult response)
 	{
 		var data = response.ToObject();
+		TradingManager.AccelerateTruckCallback();
 		GetTrucksCallback(response);
 		UpdateRepeatingData(data);
 	}

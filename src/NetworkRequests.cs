@@ -37,10 +37,9 @@ public class NetworkRequests : MonoBehaviour {
             JsonParser.JsonTable parameter = new JsonParser.JsonTable();
             parameter.Add("ssid", GameManager.TestuserID);
             parameter.Add("requests", RequestBatchList);
-            NetworkManager.AddRequest("batch__processCalls", parameter, NetworkCallbacks.SendBatchedRequestsCallback, NetworkManager.RequestCancelCheckTypes.Similar);
-            // Clear runs right after AddRequest has been given the list object itself, not a copy
-            // made here. Whether the queued request still holds the entries after this depends on
-            // how NetworkManager.AddRequest serializes the table.
+            // Each batch is queued (no duplicate check), since one still in flight must not drop
+            // this one; AddRequest serializes the table at once, so clearing the list is safe.
+            NetworkManager.AddRequest("batch__processCalls", parameter, NetworkCallbacks.SendBatchedRequestsCallback, NetworkManager.RequestCancelCheckTypes.Nothing);
             RequestBatchList.Clear();
             // Resetting the timer here means the next batch waits a full two seconds after its
             // first new entry.

@@ -158,7 +158,7 @@ public class ObstacleManager : MonoBehaviour
 			else if (GameManager.SelectedBuilding is BuildingRuin)
 			{
                 ShopManager.ShopEntry ruin = ShopManager.ShopEntries
-                    .Find(obj => obj.BuildingID == GameManager.SelectedBuilding.Data.Type);
+                    .Find(obj => obj.BuildingID == ObstacleTypes.Find(type => type.ID == GameManager.SelectedBuilding.Data.Type).NewID);
 				
                 if (ruin != null)
 				{

@@ -53,6 +53,9 @@ public class TaskManager : MonoBehaviour
                     }
                 }
             }
+            // Interface elements left over from a longer task list are hidden.
+            for (int i = tasks.Count; i < instance.interfaceTaskElements.Count; i++)
+                instance.interfaceTaskElements[i].gameObject.SetActive(false);
             // Iterates over a copy because RemoveTaskCharacter removes from Tasks during the loop;
             // each leftover task gets a leave sound and its character walks away.
             new List<Task>(Tasks).ForEach(obj => RemoveTaskCharacter(obj.ID, canceledTask));
@@ -133,7 +136,7 @@ public class TaskManager : MonoBehaviour
     {
         foreach (GUITaskElement element in instance.interfaceTaskElements)
         {
-            element.ChangeState(ActualChosenTask != null && element.Data.ID == ActualChosenTask.ID);
+            element.ChangeState(ActualChosenTask != null && element.Data != null && element.Data.ID == ActualChosenTask.ID);
         }
     }
 

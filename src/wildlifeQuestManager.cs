@@ -251,7 +251,7 @@ public class WildlifeQuestManager : MonoBehaviour
     public static void InitializePets(List<Pet> pets)
     {
     	instance.actualPets = pets;
-    	foreach (var pet in ActualPets)
+    	foreach (var pet in ActualPets.ToArray())
 			UpdatePet(pet);
     }
 
@@ -266,7 +266,7 @@ public class WildlifeQuestManager : MonoBehaviour
     	else
     		instance.actualPets.Add(pet);
 
-    	// Reuses the pet's display if one exists, otherwise spawns one. A pet is awake when
+    	// Reuses the pet's display if one exists, otherwise spawns one. A pet is asleep when
     	// SleepTime is zero or less.
     	var petDisplay = instance.instantiatedPets.Find(obj => obj.PetType == pet.PetType && obj.PetID == pet.ID) ?? instance.InstantiatePet(pet);
 		

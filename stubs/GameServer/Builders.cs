@@ -9,10 +9,11 @@ namespace GameServer
     {
         /// <summary>
         /// The repeating block (2.1): the player's new totals of money, coins and XP with the level
-        /// bounds; after a level-up in this request also the unlocks and the level-up reward.
+        /// bounds; after a level-up in this request also the unlocks and the level-up reward, and the achievements reached.
         /// </summary>
         public JsonObject Repeating(JsonObject answer)
         {
+            ReachAchievements(answer);
             int level = Int(Player["level"]);
             JsonArray levels = (JsonArray)Config["levels"];
             answer["money"] = Int(Player["money"]);

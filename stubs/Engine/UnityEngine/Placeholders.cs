@@ -184,9 +184,9 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Unity copies serialized fields: for the game's types the public and [SerializeField] ones (collections as
-        /// new collections), for the stand-ins' own types their whole state. References into the copied hierarchy
-        /// are pointed at the copies.
+        /// Unity copies serialized fields: for the game's types the public and [SerializeField] ones, for the stand-ins'
+        /// own types their whole state (a button's onClick list too), collections as new collections. References into
+        /// the copied hierarchy are pointed at the copies.
         /// </summary>
         private static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
@@ -196,7 +196,7 @@ namespace UnityEngine
                     bool ownType = t.Assembly == typeof(Cloner).Assembly;
                     if (!ownType && ((field.Attributes & FieldAttributes.NotSerialized) != 0 || (!field.IsPublic && !field.IsDefined(typeof(SerializeField), false))))
                         continue;
-                    field.SetValue(to, CopyValue(field.GetValue(from), map, !ownType));
+                    field.SetValue(to, CopyValue(field.GetValue(from), map, true));
                 }
         }
 

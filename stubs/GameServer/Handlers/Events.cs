@@ -8,7 +8,7 @@ namespace GameServer
     {
         private const int HighscorePageSize = 10;
 
-        /// <summary>The events whose rewards were not yet received, each with its seconds left.</summary>
+        /// <summary>The events whose rewards were not yet received, each with its seconds left (as the farm holds them).</summary>
         private JsonObject event__getRunningEventsInformation(JsonObject data)
         {
             JsonArray events = new JsonArray();
@@ -18,9 +18,7 @@ namespace GameServer
                 {
                     continue;
                 }
-                JsonObject shown = Pick((JsonObject)entry, "type", "eventID", "name", "user", "eventdata", "rewards");
-                shown["end"] = Left(entry["endTime"]);
-                events.Add(shown);
+                events.Add(Pick((JsonObject)entry, "type", "eventID", "name", "end", "user", "eventdata", "rewards"));
             }
             return new JsonObject { ["events"] = events };
         }
@@ -105,19 +103,20 @@ namespace GameServer
         {
             List<JsonObject> ranking = Ranking((string)data["type"]);
             int index = ranking.FindIndex(r => string.Equals((string)r["name"], (string)data["name"], System.StringComparison.OrdinalIgnoreCase));
-            return index < 0 ? null : Highscore((string)data["type"], index / HighscorePageSize + 1);
+            return index < 0 ? null : Highscore((string)data["type"], index / HighscorePageSize);
         }
 
+        /// <summary>A page of the ranking; pages count from 0, as the client sends and shows them.</summary>
         private JsonObject Highscore(string type, int page)
         {
             List<JsonObject> ranking = Ranking(type);
             int pages = (ranking.Count + HighscorePageSize - 1) / HighscorePageSize;
-            if (page < 1 || page > pages)
+            if (page < 0 || page >= pages)
             {
                 return null;
             }
             JsonArray shown = new JsonArray();
-            for (int i = (page - 1) * HighscorePageSize; i < System.Math.Min(ranking.Count, page * HighscorePageSize); i++)
+            for (int i = page * HighscorePageSize; i < System.Math.Min(ranking.Count, (page + 1) * HighscorePageSize); i++)
             {
                 shown.Add(ranking[i]);
             }

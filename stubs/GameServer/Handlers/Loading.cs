@@ -27,13 +27,14 @@ namespace GameServer
                 "dogMoneyInterval", "dogMoneyAmount", "renameAnimalCost", "clickAllPinsCost", "moneyPerCoin", "marketFee", "paymentConfig");
         }
 
-        /// <summary>The shop, each entry with the number the player already has of it.</summary>
+        /// <summary>The shop, each entry with the number the player already has of it and its next level (0: none).</summary>
         private JsonObject shop__getShopInventory(JsonObject data)
         {
             JsonArray entries = new JsonArray();
             foreach (JsonNode entry in (JsonArray)Farm["shop"])
             {
-                JsonObject shown = Pick((JsonObject)entry, "shopID", "category", "typeID", "name", "level", "required", "next", "limit", "cost");
+                JsonObject shown = Pick((JsonObject)entry, "shopID", "category", "typeID", "name", "level", "required", "limit", "cost");
+                shown["next"] = Int(entry["next"] ?? 0);
                 shown["current"] = Count(Int(entry["typeID"]));
                 entries.Add(shown);
             }

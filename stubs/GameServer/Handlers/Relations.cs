@@ -172,7 +172,7 @@ namespace GameServer
 
         /// <summary>
         /// A friend's farm (its "farm": extensions, structures, pets, pins left), which the player
-        /// visits from now on: today's visit goes into its visit log, its status into visited.
+        /// visits from now on: its visit status becomes visited.
         /// </summary>
         private JsonObject relations__visitFriend(JsonObject data)
         {
@@ -184,10 +184,6 @@ namespace GameServer
             }
             Farm["visiting"] = Int(friend["user_id"]);
             friend["visitStatus"] = Int(friend["visitStatus"]) == 2 || Int(friend["visitStatus"]) == 3 ? 3 : 1;
-            string today = DateTime.UtcNow.ToString("yyyy-MM-dd");
-            JsonObject day = (JsonObject)farm["visits"][today] ?? new JsonObject { ["friend"] = false };
-            day["user"] = true;
-            farm["visits"][today] = day;
             JsonObject answer = Pick(farm, "extensions", "cats", "dogs");
             answer["remaining_pins"] = Int(farm["pins"]);
             JsonArray structures = new JsonArray();
@@ -205,7 +201,15 @@ namespace GameServer
             return Farm["visiting"] == null ? null : (JsonObject)Find("players", "user_id", Int(Farm["visiting"]))?["farm"];
         }
 
-        /// <summary>A pin (animal) clicked on the visited farm gives a friend heart.</summary>
+        /// <summary>Clicks pins (animals) of a friend's farm: each gives a friend heart, pinMoney and pinPoints.</summary>
+        private void ClickPins(JsonNode farm, int pins)
+        {
+            Add((JsonObject)farm, "pins", -pins);
+            Add(Player, "friendpoints", pins);
+            Add(Player, "money", pins * Int(Config["pinMoney"]));
+            AddPoints(pins * Int(Config["pinPoints"]));
+        }
+
         private JsonObject relations__clickPin(JsonObject data)
         {
             JsonObject farm = VisitedFarm();
@@ -213,8 +217,7 @@ namespace GameServer
             {
                 return null;
             }
-            Add(farm, "pins", -1);
-            Add(Player, "friendpoints", 1);
+            ClickPins(farm, 1);
             return Repeating(new JsonObject { ["newAmount"] = Int(Player["friendpoints"]), ["remaining_pins"] = Int(farm["pins"]) });
         }
 
@@ -231,21 +234,34 @@ namespace GameServer
                 if ((string)friend["relation"] == "friend" && (Int(friend["visitStatus"]) == 0 || Int(friend["visitStatus"]) == 2))
                 {
                     friend["visitStatus"] = Int(friend["visitStatus"]) == 2 ? 3 : 1;
-                    Add(Player, "friendpoints", Int(friend["farm"]?["pins"] ?? 0));
                     if (friend["farm"] != null)
                     {
-                        friend["farm"]["pins"] = 0;
+                        ClickPins(friend["farm"], Int(friend["farm"]["pins"]));
                     }
                 }
             }
             return Repeating(new JsonObject());
         }
 
-        /// <summary>The visit log of a friend: per day, whether the player and the friend visited.</summary>
+        /// <summary>
+        /// The visit log of a friend for the last week: per day, whether the player and the friend
+        /// visited; today's from the visit status, earlier days from the farm's "visits".
+        /// </summary>
         private JsonObject relations__getVisitLog(JsonObject data)
         {
-            JsonNode farm = Find("players", "user_id", Int(data["userID"]))?["farm"];
-            return farm == null ? null : new JsonObject { ["list"] = farm["visits"].DeepClone() };
+            JsonObject friend = Find("players", "user_id", Int(data["userID"]));
+            if ((string)friend?["relation"] != "friend")
+            {
+                return null;
+            }
+            int status = Int(friend["visitStatus"]);
+            JsonObject list = new JsonObject { [DateTime.UtcNow.ToString("yyyy-MM-dd")] = new JsonObject { ["user"] = status == 1 || status == 3, ["friend"] = status == 2 || status == 3 } };
+            for (int day = 1; day < 7; day++)
+            {
+                string date = DateTime.UtcNow.AddDays(-day).ToString("yyyy-MM-dd");
+                list[date] = friend["farm"]?["visits"]?[date]?.DeepClone() ?? new JsonObject { ["user"] = false, ["friend"] = false };
+            }
+            return new JsonObject { ["list"] = list };
         }
 
         private JsonObject relations__getPossiblePresents(JsonObject data)
@@ -281,7 +297,10 @@ namespace GameServer
             return new JsonObject { ["friendRewards"] = new JsonArray(new JsonObject { ["amount"] = Int(Player["friendpoints"]), ["rewards"] = Farm["friendRewards"].DeepClone() }) };
         }
 
-        /// <summary>Turns the next closed card: the first for free, each further one for friendRewardCost coins (coins set).</summary>
+        /// <summary>
+        /// Turns the next closed card: the first for free when the hearts are full (friendRewardHearts),
+        /// any other for friendRewardCost coins (coins set).
+        /// </summary>
         private JsonObject relations__open(JsonObject data)
         {
             JsonObject card = Find("friendRewards", "opened", 0);
@@ -289,7 +308,8 @@ namespace GameServer
             {
                 return null;
             }
-            int cost = Find("friendRewards", "opened", 1) == null ? 0 : Int(Farm["friendRewardCost"]);
+            bool free = Find("friendRewards", "opened", 1) == null && Int(Player["friendpoints"]) >= Int(Farm["friendRewardHearts"]);
+            int cost = free ? 0 : Int(Farm["friendRewardCost"]);
             if (cost > 0 && (data["coins"] == null || cost > Int(Player["coins"])))
             {
                 return new JsonObject { ["response"] = "openFail", ["cost"] = cost };

@@ -106,11 +106,11 @@ namespace GameServer
             return Repeating(answer);
         }
 
-        /// <summary>The next tutorial step; past the last one the tutorial is over (0).</summary>
+        /// <summary>The next tutorial step (1-based); reaching the last one the tutorial is over (0).</summary>
         private JsonObject user__incTutorial(JsonObject data)
         {
             int step = Int(Player["tutorial"]) + 1;
-            Player["tutorial"] = step > Int(Config["tutorialSteps"]) ? 0 : step;
+            Player["tutorial"] = step >= Int(Config["tutorialSteps"]) ? 0 : step;
             return new JsonObject { ["tutorial"] = Int(Player["tutorial"]) };
         }
 
@@ -214,6 +214,34 @@ namespace GameServer
         private JsonObject user__getSupportLink(JsonObject data)
         {
             return new JsonObject { ["supportLink"] = (string)Config["supportLink"] };
+        }
+
+        /// <summary>
+        /// The level achievements follow the player's level; one reached is done (no amount), pays its reward and
+        /// is named in the answer's achievements.
+        /// </summary>
+        public void ReachAchievements(JsonObject answer)
+        {
+            JsonArray reached = new JsonArray();
+            foreach (JsonNode achievement in (JsonArray)Farm["achievements"])
+            {
+                if (achievement["amount"] != null && (string)achievement["type"] == "level")
+                {
+                    achievement["amount"] = Int(Player["level"]);
+                    if (Int(Player["level"]) >= Int(achievement["threshold"]))
+                    {
+                        ((JsonObject)achievement).Remove("amount");
+                        Add(Player, "money", Int(achievement["money"]));
+                        Add(Player, "coins", Int(achievement["coins"]));
+                        AddPoints(Int(achievement["points"]));
+                        reached.Add(achievement.DeepClone());
+                    }
+                }
+            }
+            if (reached.Count > 0)
+            {
+                answer["achievements"] = reached;
+            }
         }
 
         /// <summary>The other player of that name (case ignored); null if none.</summary>
