@@ -1,0 +1,229 @@
+using System;
+using System.Linq;
+using FarmObject = System.Text.Json.Nodes.JsonObject;
+using Xunit;
+
+/// <summary>
+/// Jobs F1-F4: tasks, story quests, wildlife quests and pets, events.
+/// </summary>
+public class QuestTests
+{
+    /// <summary>
+    /// A farm that opens no window at the start (no news, bonus claimed today; the story reward
+    /// unless kept), with the seed's changes; the camera has settled so the first tap counts.
+    /// </summary>
+    private static GameSession Farm(Action<FarmObject> seed = null, bool storyReward = false)
+    {
+        GameSession game = new GameSession(farm =>
+        {
+            farm["news"] = new System.Text.Json.Nodes.JsonArray();
+            farm["player"]["bonusDay"] = GameServer.Server.Now / 86400;
+            if (!storyReward)
+                farm["storytasks"][0]["finished"] = 0;
+            if (seed != null)
+                seed(farm);
+        });
+        game.Run("wait 3");
+        return game;
+    }
+
+    [Fact]
+    public void TasksAreFinishedTheirCooldownSkippedCancelledAndTheBarKeepsTheRightTasks()
+    {
+        using (GameSession game = Farm())
+        {
+            game.Run("tap Character_2");
+            game.Run("click GUIJumpToBuilding.OnClick");
+            Assert.Contains("window GUIRingMenu", game.Run("show"));
+            game.Run("click GUIRingMenu.OnClickClose");
+            game.Run("tap Character_2");
+            Assert.Contains("window GUITaskMenu | task_Produce | task_Produce_desc | 30 | 1 / 1", game.Run("show"));
+            game.Run("click GUITaskMenu.OnClickFinish");
+            // the finished task leaves once though its list is handled twice; the next one waits
+            Assert.Contains("window GUIActionBar | 2 / 5 | 0 / 0 | 00:04:59", game.Run("show"));
+            Assert.Contains("money 530", game.Run("show"));
+
+            game.Run("click GUITaskElement#2.OnClickOpen");
+            Assert.Contains("window GUISkipTaskCooldown | 1 | 00:04:5", game.Run("show"));
+            game.Run("click GUISkipTaskCooldown.OnClickFinish");
+            Assert.Contains("window GUITaskMenu | task_Customer | task_Customer_desc | 2 | 0 / 2", game.Run("show"));
+            game.Run("click GUITaskMenu.OnClickCancel");
+
+            // no task waits any more: the bar shows the one task left
+            Assert.Contains("no active GUITaskElement #2 (1 active)", game.Run("click GUITaskElement#2.OnClickOpen"));
+            Assert.Contains("coins 19", game.Run("show"));
+            Assert.Equal(new[] { "task__finishTask 2", "task__getTaskTimerCost 3", "task__skipTaskTimer 3", "task__skipTask 3" },
+                game.Server.Log.Where(r => ((string)r["request"]).StartsWith("task__") && r["data"]["taskID"] != null).Select(r => r["request"] + " " + r["data"]["taskID"]).ToArray());
+            Assert.Single(game.Server.Farm["tasks"].AsArray());
+        }
+    }
+
+    [Fact]
+    public void ACooldownTheCoinsDoNotPayForIsNotSkipped()
+    {
+        using (GameSession game = Farm(farm =>
+        {
+            farm["player"]["coins"] = 0;
+            farm["tasks"][1] = farm["newTasks"][0].DeepClone();
+        }))
+        {
+            game.Run("click GUITaskElement#2.OnClickOpen");
+            game.Run("click GUISkipTaskCooldown.OnClickFinish");
+
+            Assert.Contains("window GUINotEnoughCurrency", game.Run("show"));
+            Assert.Empty(game.Server.Received("task__skipTaskTimer"));
+        }
+    }
+
+    [Fact]
+    public void AFinishedStoryQuestIsClaimedByItsIDAndShownDone()
+    {
+        using (GameSession game = Farm(storyReward: true))
+        {
+            Assert.Contains("window GUIStoryQuestCompleted | 1 | 50 | 1 | 10 | popup_storyQuest_desc", game.Run("show"));
+            game.Run("click GUIStoryQuestCompleted.Close");
+            game.Run("click GUIStoryQuestButton.OnClickOpen");
+            Assert.Contains("window GUIStoryQuest | storyQuest_questNumber 1 storyQuest_questHead_1 | storyQuest_questNumber 2 storyQuest_questHead_2 | [643232]storyQuest_questInfo_animal (2 / 3)[-] | 80 | 20 | storyQuest_questHead_2", game.Run("show"));
+            game.Run("click GUIStoryQuestElement#1.OnClickOpen");
+
+            Assert.Contains("[b][67B839]storyQuest_questInfo_crop (5 / 5)[-][/b] | 1 | 50 | 1 | 10 | storyQuest_questHead_1", game.Run("show"));
+            // the claim names the story task (11), the answer its quest (1)
+            Assert.Equal(11, (int)game.Server.Received("task__storyClaimReward").Single()["id"]);
+            Assert.Equal(1, (int)game.Server.Farm["storytasks"][0]["rewarded"]);
+            Assert.Contains("money 550, coins 21", game.Run("show"));
+        }
+    }
+
+    /// <summary>The deer comes a second after the cat's quest ends, is hungry again after 5 seconds and leaves 30 seconds after.</summary>
+    private static void QuickDeer(FarmObject farm)
+    {
+        FarmObject deer = (FarmObject)farm["wildlifeQuests"][1];
+        deer["delay"] = 1;
+        deer["quest"]["interval"] = 5;
+        deer["quest"]["window"] = 30;
+    }
+
+    [Fact]
+    public void TheCatsRewardIsTakenAndTheDeerIsFedUntilItLeavesWithItsReward()
+    {
+        using (GameSession game = Farm(QuickDeer))
+        {
+            game.Run("click GUIWildlifeQuestButton.OnClickOpenQuest");
+            Assert.Contains("window GUIWildlifeQuestInfo | wildlifeQuestInfo_head_cat", game.Run("show"));
+            game.Run("click GUIWildlifeQuestInfo.Close");
+            game.Run("tap Cat");
+            Assert.Contains("window GUIWildlifeQuestPetFinish | wildlifeQuestPetFinish_head_cat | wildlifeQuestPetFinish_desc_cat | 50 | 5", game.Run("show"));
+            game.Run("click GUIWildlifeQuestPetFinish.OnClickReward");
+            game.Run("wait 2");
+            game.Run("tap WildlifeDeer");
+            game.Run("click GUIWildlifeQuestStart.OnClickStart");
+            game.Run("tap WildlifeDeer");
+            game.Run("click GUIWildlifeQuestFeed.OnClickFeed");
+            game.Run("tap WildlifeDeer");
+            Assert.Contains("window GUIWildlifeQuestNotHungry", game.Run("show"));
+            game.Run("click GUIWildlifeQuestNotHungry.Close");
+            game.Run("wait 6");
+            game.Run("tap WildlifeDeer");
+            game.Run("click GUIWildlifeQuestFeed.OnClickFeed");
+
+            string shown = game.Run("show");
+            Assert.Contains("window GUIWildlifeQuestReward | 30", shown);
+            Assert.Contains("XP 100, money 550", shown);
+            Assert.Equal("reward", (string)game.Server.Received("wildlife__finishCatQuest").Single()["choice"]);
+            Assert.Equal(2, game.Server.Received("wildlife__feedDeer").Count);
+            Assert.Single(game.Server.Received("wildlife__finishDeerQuest"));
+            Assert.Equal(8, (int)game.Server.Farm["items"]["1"]);
+            Assert.Contains("no world object WildlifeDeer", game.Run("tap WildlifeDeer"));
+        }
+    }
+
+    [Fact]
+    public void TheDeerDiesWhenItsFeedingTimeRunsOut()
+    {
+        using (GameSession game = Farm(QuickDeer))
+        {
+            game.Run("tap Cat");
+            game.Run("click GUIWildlifeQuestPetFinish.OnClickReward");
+            game.Run("wait 2");
+            game.Run("tap WildlifeDeer");
+            game.Run("click GUIWildlifeQuestStart.OnClickStart");
+            game.Run("wait 31");
+
+            Assert.Contains("popup | popup_wildlifeDeerDeath | Okay", game.Run("show"));
+            Assert.Single(game.Server.Received("wildlife__abortDeerQuest"));
+            Assert.Empty(UnityEngine.Engine.Exceptions);
+            Assert.Contains("no world object WildlifeDeer", game.Run("tap WildlifeDeer"));
+            Assert.Equal("dog", (string)game.Server.Farm["wildlife"]["type"]);
+        }
+    }
+
+    [Fact]
+    public void TheCatIsKeptAndNamedAndTheDogWokenAndRenamed()
+    {
+        using (GameSession game = Farm())
+        {
+            game.Run("tap Cat");
+            game.Run("click GUIWildlifeQuestPetFinish.OnClickKeepAnimal");
+            game.Run("type GUIWildlifeQuestPetName.inputName Mimi");
+            game.Run("click GUIWildlifeQuestPetName.OnClickAccept");
+            game.Run("tap Dog");
+            game.Run("tap Dog");
+            Assert.Contains("window GUIWildlifeQuestPetInfo | dog Rex", game.Run("show"));
+            game.Run("click GUIWildlifeQuestPetInfo.OnClickRename");
+            game.Run("type GUIWildlifeQuestPetName.inputName Bello");
+            game.Run("click GUIWildlifeQuestPetName.OnSubmit");
+            game.Run("click GUIWildlifeQuestPetName.OnClickAccept");
+            game.Run("tap Dog");
+
+            Assert.Contains("window GUIWildlifeQuestPetInfo | dog Bello", game.Run("show"));
+            Assert.Contains("coins 10", game.Run("show"));
+            Assert.Equal("Mimi", (string)game.Server.Received("wildlife__finishCatQuest").Single()["name"]);
+            Assert.Equal("Mimi", (string)game.Server.Farm["cats"][0]["name"]);
+            Assert.Equal(1, (int)game.Server.Received("wildlife__wakeUpDog").Single()["id"]);
+            Assert.Equal("Bello", (string)game.Server.Farm["dogs"][0]["name"]);
+        }
+    }
+
+    [Fact]
+    public void EventItemsAreSpentForPointsAndTheGiftEventShowsItsInfo()
+    {
+        using (GameSession game = Farm())
+        {
+            game.Run("wait 3");
+            game.Run("click GUISpecialOfferButton#2.OnClick");
+            Assert.Contains("window GUIEventHalloweenOverview | 0 / 100 | 10 | 30 | 0 | event_halloween_overview_head | event_halloween_overview", game.Run("show"));
+            game.Run("click GUIEventHalloweenOverview.OnClickSpend");
+            game.Run("click GUIEventHalloweenSpend.IncreaseValue");
+            game.Run("click GUIEventHalloweenSpend.IncreaseValue");
+            game.Run("click GUIEventHalloweenSpend.OnClickSpend");
+            Assert.Contains("window GUIEventHalloweenOverview | 15 / 100 | 10 | 30 | 3 |", game.Run("show"));
+            game.Run("click GUISpecialOfferButton#3.OnClick");
+
+            Assert.Contains("window GUIEventGiftInfo | friendPresent_info_desc", game.Run("show"));
+            Assert.Equal(3, (int)game.Server.Received("event__increasePoints").Single()["amount"]);
+            Assert.Equal(2, (int)game.Server.Farm["items"]["45"]);
+        }
+    }
+
+    [Fact]
+    public void AnEndedEventsRewardsComeAsGiftsAndItsButtonGoes()
+    {
+        using (GameSession game = Farm(farm =>
+        {
+            farm["events"][0]["end"] = 0;
+            farm["events"][0]["user"]["amount"] = 30;
+        }))
+        {
+            game.Run("wait 3");
+            game.Run("click GUISpecialOfferButton#2.OnClick");
+            Assert.Contains("event_halloween_finished", game.Run("show"));
+            game.Run("click GUIEventHalloweenOverview.OnClickSpend");
+            game.Run("wait 6");
+
+            Assert.Equal(1, (int)game.Server.Received("event__receiveRewards").Single()["eventID"]);
+            Assert.Equal(4, SpecialOfferManager.ActualGifts.Count);
+            Assert.Single(EventManager.Events);
+            Assert.Contains("no active GUISpecialOfferButton #3 (2 active)", game.Run("click GUISpecialOfferButton#3.OnClick"));
+        }
+    }
+}
