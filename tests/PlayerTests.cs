@@ -279,21 +279,3 @@ public class PlayerTests
         }
     }
 }
-public class ScratchH
-{
-    [Fact]
-    public void Scratch()
-    {
-        using (GameSession game = new GameSession())
-        {
-            GameManager.OpenProfileMenu();
-            game.Run("click GUIProfileMenu.OnClickHighscore");
-            Console.WriteLine(game.Run("show"));
-            int row = Engine.Objects.Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<GUIHighscoreElement>()).ToList().FindIndex(element => element.PlayerName == "Cleo");
-            Console.WriteLine("row " + row);
-            Console.WriteLine(game.Run("click GUIHighscoreElement#" + (row + 1) + ".OnClickSendMessage"));
-            Console.WriteLine(game.Run("show"));
-            foreach (var r in game.Server.Log.Skip(game.Server.Log.Count - 4)) Console.WriteLine(r.ToJsonString());
-        }
-    }
-}
