@@ -31,13 +31,13 @@ public sealed class GameSession : IDisposable
         Restart();
     }
 
-    /// <summary>Ends the game and starts it again on the same device (PlayerPrefs kept), like a second start.</summary>
-    public void Restart()
+    /// <summary>Ends the game and starts it again on the same device (PlayerPrefs kept), like a second start (in that scene).</summary>
+    public void Restart(string scene = "Game")
     {
         Engine.Reset();
         ResetGameStatics();
         Runner = new GameRunner(output);
-        Runner.Start();
+        Runner.Start(scene);
     }
 
     /// <summary>Runs one typed command and returns what it printed.</summary>
