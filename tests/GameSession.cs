@@ -31,6 +31,25 @@ public sealed class GameSession : IDisposable
         Restart();
     }
 
+    /// <summary>
+    /// A started farm that opens no window at its start (no news, the bonus claimed today, no story reward unless
+    /// asked for), with the seed's changes; the camera has settled, so taps and placing count.
+    /// </summary>
+    public static GameSession Farm(Action<System.Text.Json.Nodes.JsonObject> seed = null, bool storyReward = false)
+    {
+        GameSession game = new GameSession(farm =>
+        {
+            farm["news"] = new System.Text.Json.Nodes.JsonArray();
+            farm["player"]["bonusDay"] = GameServer.Server.Now / 86400;
+            if (!storyReward)
+                farm["storytasks"][0]["finished"] = 0;
+            if (seed != null)
+                seed(farm);
+        });
+        game.Run("wait 3");
+        return game;
+    }
+
     /// <summary>Ends the game and starts it again on the same device (PlayerPrefs kept), like a second start (in that scene).</summary>
     public void Restart(string scene = "Game")
     {

@@ -3,30 +3,13 @@ using System.Linq;
 using FarmArray = System.Text.Json.Nodes.JsonArray;
 using FarmObject = System.Text.Json.Nodes.JsonObject;
 using Xunit;
+using static GameSession;
 
 /// <summary>
 /// Jobs D1-D4: obstacles and ruins, land extensions, decorations, trees and bushes.
 /// </summary>
 public class LandTests
 {
-    /// <summary>
-    /// A farm that opens no window at the start (no news, bonus claimed today, no story reward),
-    /// with the seed's changes; the camera has settled so the first tap counts.
-    /// </summary>
-    private static GameSession Farm(Action<FarmObject> seed = null)
-    {
-        GameSession game = new GameSession(farm =>
-        {
-            farm["news"] = new FarmArray();
-            farm["player"]["bonusDay"] = GameServer.Server.Now / 86400;
-            farm["storytasks"][0]["finished"] = 0;
-            if (seed != null)
-                seed(farm);
-        });
-        game.Run("wait 3");
-        return game;
-    }
-
     private static bool OnFarm(GameSession game, int uniqueID)
     {
         return game.Server.Farm["structures"].AsArray().Any(structure => (int)structure["uniqueID"] == uniqueID);

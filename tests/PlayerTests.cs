@@ -4,6 +4,7 @@ using FarmArray = System.Text.Json.Nodes.JsonArray;
 using FarmObject = System.Text.Json.Nodes.JsonObject;
 using UnityEngine;
 using Xunit;
+using static GameSession;
 
 /// <summary>
 /// Jobs H1-H9: profile, achievements, highscore, password, account, daily login bonus, coin
@@ -11,21 +12,6 @@ using Xunit;
 /// </summary>
 public class PlayerTests
 {
-    /// <summary>A farm that opens no window at the start (no news, bonus claimed today, no story reward), with the seed's changes.</summary>
-    private static GameSession Farm(Action<FarmObject> seed = null)
-    {
-        GameSession game = new GameSession(farm =>
-        {
-            farm["news"] = new FarmArray();
-            farm["player"]["bonusDay"] = GameServer.Server.Now / 86400;
-            farm["storytasks"][0]["finished"] = 0;
-            if (seed != null)
-                seed(farm);
-        });
-        game.Run("wait 3");
-        return game;
-    }
-
     [Fact]
     public void TheMainBuildingOpensTheProfileWhereNameAvatarAndBlocksChange()
     {

@@ -3,6 +3,7 @@ using System.Linq;
 using FarmArray = System.Text.Json.Nodes.JsonArray;
 using FarmObject = System.Text.Json.Nodes.JsonObject;
 using Xunit;
+using static GameSession;
 
 /// <summary>
 /// Jobs C1-C8: fields, production buildings, animals, selling an animal, finishing at once,
@@ -11,24 +12,6 @@ using Xunit;
 public class ProductionTests
 {
     private const string Drop = "click GUIRingMenuRecipe#{0}.OnDragDropRelease spriteDropArea";
-
-    /// <summary>
-    /// A farm that opens no window at the start (no news, bonus claimed today, no story reward),
-    /// with the seed's changes; the camera has settled so the first tap counts.
-    /// </summary>
-    private static GameSession Farm(Action<FarmObject> seed = null)
-    {
-        GameSession game = new GameSession(farm =>
-        {
-            farm["news"] = new FarmArray();
-            farm["player"]["bonusDay"] = GameServer.Server.Now / 86400;
-            farm["storytasks"][0]["finished"] = 0;
-            if (seed != null)
-                seed(farm);
-        });
-        game.Run("wait 3");
-        return game;
-    }
 
     private static FarmObject Recipe(FarmObject farm, int recipeID)
     {

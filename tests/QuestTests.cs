@@ -2,31 +2,13 @@ using System;
 using System.Linq;
 using FarmObject = System.Text.Json.Nodes.JsonObject;
 using Xunit;
+using static GameSession;
 
 /// <summary>
 /// Jobs F1-F4: tasks, story quests, wildlife quests and pets, events.
 /// </summary>
 public class QuestTests
 {
-    /// <summary>
-    /// A farm that opens no window at the start (no news, bonus claimed today; the story reward
-    /// unless kept), with the seed's changes; the camera has settled so the first tap counts.
-    /// </summary>
-    private static GameSession Farm(Action<FarmObject> seed = null, bool storyReward = false)
-    {
-        GameSession game = new GameSession(farm =>
-        {
-            farm["news"] = new System.Text.Json.Nodes.JsonArray();
-            farm["player"]["bonusDay"] = GameServer.Server.Now / 86400;
-            if (!storyReward)
-                farm["storytasks"][0]["finished"] = 0;
-            if (seed != null)
-                seed(farm);
-        });
-        game.Run("wait 3");
-        return game;
-    }
-
     [Fact]
     public void TasksAreFinishedTheirCooldownSkippedCancelledAndTheBarKeepsTheRightTasks()
     {

@@ -3,30 +3,13 @@ using System.Linq;
 using FarmArray = System.Text.Json.Nodes.JsonArray;
 using FarmObject = System.Text.Json.Nodes.JsonObject;
 using Xunit;
+using static GameSession;
 
 /// <summary>
 /// Jobs B1-B6: the shop, buying, the build mode, deleting, gift boxes and special offers.
 /// </summary>
 public class ShopTests
 {
-    /// <summary>
-    /// A farm that opens no window at the start (no news, bonus claimed today, no story reward),
-    /// with the seed's changes; the camera has settled so a bought building finds its cell.
-    /// </summary>
-    private static GameSession Farm(Action<FarmObject> seed = null)
-    {
-        GameSession game = new GameSession(farm =>
-        {
-            farm["news"] = new FarmArray();
-            farm["player"]["bonusDay"] = GameServer.Server.Now / 86400;
-            farm["storytasks"][0]["finished"] = 0;
-            if (seed != null)
-                seed(farm);
-        });
-        game.Run("wait 3");
-        return game;
-    }
-
     [Fact]
     public void TheShopShowsItsTabsAnEntrysInfoAndWhyAFullEntryCannotBeBought()
     {

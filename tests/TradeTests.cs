@@ -3,6 +3,7 @@ using System.Linq;
 using FarmArray = System.Text.Json.Nodes.JsonArray;
 using FarmObject = System.Text.Json.Nodes.JsonObject;
 using Xunit;
+using static GameSession;
 
 /// <summary>
 /// Jobs E1-E4: the trading post's customers, the trucks, the wholesale customer (ship) and the own
@@ -10,21 +11,6 @@ using Xunit;
 /// </summary>
 public class TradeTests
 {
-    /// <summary>A farm that opens no window at the start (no news, bonus claimed today, no story reward), with the seed's changes.</summary>
-    private static GameSession Farm(Action<FarmObject> seed = null)
-    {
-        GameSession game = new GameSession(farm =>
-        {
-            farm["news"] = new FarmArray();
-            farm["player"]["bonusDay"] = GameServer.Server.Now / 86400;
-            farm["storytasks"][0]["finished"] = 0;
-            if (seed != null)
-                seed(farm);
-        });
-        game.Run("wait 3");
-        return game;
-    }
-
     [Fact]
     public void ServedCustomerSendsTheTruckAwayAndItsMoneyIsCollectedOnItsReturn()
     {
