@@ -12,12 +12,12 @@ public class AmbientAnimalFish : AmbientAnimal
     this.Speed = 0.6f + UnityEngine.Random.value * 0.2f;
     UnityEngine.Vector3 newTarget;
     for (;;) {
-      // Picks a point within 5 units on X and Z of the fish (its nearest point in the box) and
-      // retries until it lies in X -10..35, Z -17..-5.
+      // Picks a point within 5 units on X and Z and retries until it lies in X -10..35, Z -17..-5;
+      // a fish outside this box far enough away makes the loop endless.
       newTarget = new UnityEngine.Vector3(
-        Mathf.Clamp(this.Trans.position.x, -10f, 35f) - 5f + 10f * UnityEngine.Random.value, 
+        this.Trans.position.x - 5f + 10f * UnityEngine.Random.value, 
         -0.7f, 
-        Mathf.Clamp(this.Trans.position.z, -17f, -5f) - 5f + 10f * UnityEngine.Random.value);
+        this.Trans.position.z - 5f + 10f * UnityEngine.Random.value);
       if (newTarget.x >= -10f && newTarget.x <= 35f && newTarget.z >= -17f && newTarget.z <= -5f) {
         break;
       }

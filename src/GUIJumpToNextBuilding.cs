@@ -23,7 +23,7 @@ public class GUIJumpToNextBuilding : GUIBase
 
         if (buildingToJumpTo != null)
         {
-            buildingToJumpTo.Action();
+            buildingToJumpTo.Action(false);
         }
     }
 }

@@ -48,7 +48,7 @@ public class GUILastItem : GUIBase
             Close();
             GameManager.CloseOpenWindow();
 
-            fieldToJumpTo.Action();
+            fieldToJumpTo.Action(false);
         }
     }
 

@@ -62,7 +62,7 @@ public class GUIRenovateRuin : GUIBase
 		}
 		
 		//Renovate button or farm level warning only	
-		if(buildingData.ID == 0)
+		if(GameManager.Player.Level < requiredLevel)
 		{
 			labelWarning.gameObject.SetActive(true);
 			buttonRenovate.gameObject.SetActive(false);

@@ -88,9 +88,8 @@ public class MessageManager : MonoBehaviour
 	
 	public static void SetUnreadMessages ()
 	{
-		// An empty or unloaded list leaves the unread count as it was instead of setting it to
-		// zero.
-		if (MessageManager.Messages != null && MessageManager.Messages.Count > 0) {
+		// Only the inbox's page counts (none when it is empty); the outbox's leaves the count as it was.
+		if (MessageManager.Messages != null && MessageManager.ActualTab == MessageManager.Tab.MessageInbox) {
 			int unreadMessagesAmount = 0;
 			
 			foreach (MessageManager.Message message in MessageManager.Messages) {

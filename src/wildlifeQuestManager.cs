@@ -384,13 +384,11 @@ public class WildlifeQuestManager : MonoBehaviour
 
 		if (ActualPets != null)
 		{
-			foreach (var pet in ActualPets)
+			foreach (var pet in ActualPets.ToArray())
 			{
 				if (pet.SleepTime > 0)
 				{
 					pet.SleepTime -= Time.deltaTime;
-					// UpdatePet writes through the same list entry, so the list's size does not
-					// change while this loop runs over it.
 					if (pet.SleepTime <= 0)
 						UpdatePet(pet);
 				}

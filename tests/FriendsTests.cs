@@ -257,6 +257,23 @@ public class FriendsTests
     }
 
     [Fact]
+    public void TheUnreadCountIsTheInboxesAndNoneOnceItIsEmpty()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.Run("click GUIActionBar.OnClickMessages");
+            game.Run("click GUIMessageMenu.OnClickMessageOutbox");
+            Assert.Equal(1, MessageManager.UnreadMessages);
+
+            game.Run("click GUIMessageMenu.OnClickMessageInbox");
+            game.Run("click UIToggle.OnClick");
+            game.Run("click GUIMessageMenuElement#1.OnClickSelect");
+            game.Run("click GUIMessageMenu.OnClickDeleteMessages");
+            Assert.Equal(0, MessageManager.UnreadMessages);
+        }
+    }
+
+    [Fact]
     public void HighscoreRowStartsAMessageToItsPlayer()
     {
         using (GameSession game = new GameSession())

@@ -61,6 +61,9 @@ public class LandTests
         using (GameSession game = Farm(farm => farm["player"]["level"] = 2))
         {
             game.Run("tap oldbarn");
+            string shown = game.Run("show");
+            Assert.Contains("window GUIRenovateRuin | 2/2 | 100/100 | Renovate the oldbarn? | Your farm needs level 3.", shown);
+            Assert.DoesNotContain("Renovate (level 3)", shown);
             game.Run("click GUIRenovateRuin.OnClickRenovate");
 
             Assert.Contains("popup | Renovating needs level 3.", game.Run("show"));

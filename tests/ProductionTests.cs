@@ -52,6 +52,23 @@ public class ProductionTests
     }
 
     [Fact]
+    public void ASeedForAFullFieldJumpsToTheNextFreeFieldsMenu()
+    {
+        using (GameSession game = Farm())
+        {
+            game.Run("tap 5");
+            for (int seed = 0; seed < 5; seed++)
+                game.Run(string.Format(Drop, 1));
+            Assert.Contains("window GUIJumpToNextBuilding", game.Run("show"));
+            game.Run("click GUIJumpToNextBuilding.JumpToNextBuilding");
+
+            Assert.Contains("window GUIRingMenu", game.Run("show"));
+            Assert.Equal(4, GameManager.SelectedBuilding.Data.ID);
+            Assert.DoesNotContain(Batched(game), call => call.StartsWith("production__harvestSeeds id=4"));
+        }
+    }
+
+    [Fact]
     public void SeedsTheStorageLacksArePlantedForDiamonds()
     {
         using (GameSession game = Farm(farm => farm["items"]["2"] = 0))

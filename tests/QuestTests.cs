@@ -167,6 +167,19 @@ public class QuestTests
     }
 
     [Fact]
+    public void AnAwakeDogFallsAsleepWhenItsTimeRunsOut()
+    {
+        using (GameSession game = Farm(farm => farm["dogs"][0]["sleep"] = 20))
+        {
+            game.Run("wait 30");
+            game.Run("tap Dog");
+
+            Assert.Empty(UnityEngine.Engine.Exceptions);
+            Assert.Equal(1, (int)game.Server.Received("wildlife__wakeUpDog").Single()["id"]);
+        }
+    }
+
+    [Fact]
     public void EventItemsAreSpentForPointsAndTheGiftEventShowsItsInfo()
     {
         using (GameSession game = Farm())

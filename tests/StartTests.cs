@@ -46,6 +46,21 @@ public class StartTests
     }
 
     [Fact]
+    public void TheFishSwimWithinTheirPond()
+    {
+        using (GameSession game = new GameSession())
+        {
+            // The pond is X -10..35, Z -17..-5; a fish that turns back at its edge swims on a little while it turns.
+            for (int second = 0; second < 180; second++)
+            {
+                game.Run("wait 1");
+                foreach (Vector3 fish in Engine.Objects.Where(o => o.name.StartsWith("AnimalFish")).Select(o => o.transform.position))
+                    Assert.True(fish.x >= -10.5f && fish.x <= 35.5f && fish.z >= -17.5f && fish.z <= -4.5f, fish.ToString());
+            }
+        }
+    }
+
+    [Fact]
     public void ANewPlayerIsLedThroughTheTutorialStepByStep()
     {
         const string Continue = "click GUITutorialScreen.ClickContinue", Drop = "click GUIRingMenuRecipe#1.OnDragDropRelease spriteDropArea";

@@ -123,7 +123,10 @@ namespace UnityEngine
                 foreach (JsonProperty property in value.EnumerateObject())
                     foreach (Component c in go.components)
                     {
-                        System.Reflection.FieldInfo field = c.GetType().GetField(property.Name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+                        // A base class's private field too (the editor shows those of the whole hierarchy).
+                        System.Reflection.FieldInfo field = null;
+                        for (Type type = c.GetType(); field == null && type != null; type = type.BaseType)
+                            field = type.GetField(property.Name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
                         if (field != null)
                             field.SetValue(c, Convert(property.Value, field.FieldType, root));
                     }
