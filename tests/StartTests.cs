@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using FarmArray = System.Text.Json.Nodes.JsonArray;
 
 /// <summary>
 /// Jobs A2-A7 and H10: looking around, the tutorial, news, cross-promotion, quitting, the developer start screen,
@@ -64,15 +63,18 @@ public class StartTests
     public void ANewPlayerIsLedThroughTheTutorialStepByStep()
     {
         const string Continue = "click GUITutorialScreen.ClickContinue", Drop = "click GUIRingMenuRecipe#1.OnDragDropRelease spriteDropArea";
-        using (GameSession game = new GameSession(farm =>
+        // The README's setting: the server stand-in seeds a new player.
+        GameSession game;
+        Environment.SetEnvironmentVariable("NEW_PLAYER", "1");
+        try
         {
-            farm["player"]["level"] = 1;
-            farm["player"]["points"] = 0;
-            farm["player"]["tutorial"] = 1;
-            // A new farm: no trees or decorations, no story reward waiting.
-            farm["structures"] = new FarmArray(farm["structures"].AsArray().Where(s => (int)s["type_id"] != 38 && (int)s["type_id"] < 50).Select(s => s.DeepClone()).ToArray());
-            farm["storytasks"][0]["finished"] = 0;
-        }))
+            game = new GameSession();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("NEW_PLAYER", null);
+        }
+        using (game)
         {
             string shown = game.Run("show");
             Assert.Contains("window GUITutorialScreen | tutorial_welcome_header_top | tutorial_welcome_header | tutorial_welcome", shown);

@@ -47,6 +47,31 @@ namespace GameServer
         {
             Farm = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "farm.json")));
             Log = new List<JsonObject>();
+            if (Environment.GetEnvironmentVariable("NEW_PLAYER") == "1")
+            {
+                NewPlayer();
+            }
+        }
+
+        /// <summary>
+        /// The setting NEW_PLAYER=1: the seeded farm as a new player has it, at level 1 with the tutorial at its
+        /// first step, no trees or decorations and the first story quest not yet finished.
+        /// </summary>
+        private void NewPlayer()
+        {
+            Player["level"] = 1;
+            Player["points"] = 0;
+            Player["tutorial"] = 1;
+            JsonArray structures = new JsonArray();
+            foreach (JsonNode structure in (JsonArray)Farm["structures"])
+            {
+                if (Int(structure["type_id"]) != 38 && Int(structure["type_id"]) < 50)
+                {
+                    structures.Add(structure.DeepClone());
+                }
+            }
+            Farm["structures"] = structures;
+            Farm["storytasks"][0]["finished"] = 0;
         }
 
         /// <summary>Starts listening on 127.0.0.1 (port 0: a free one); returns the base URL.</summary>
