@@ -70,6 +70,25 @@ public class PlayerTests
     }
 
     [Fact]
+    public void TheAchievementFiltersListTheFinishedOrTheNextOnes()
+    {
+        using (GameSession game = Farm(farm => ((FarmObject)farm["achievements"][0]).Remove("amount")))
+        {
+            game.Run("tap farmhouse");
+            game.Run("click GUIProfileMenu.OnClickAchievements");
+            game.Run("click toggleDisplayFinishedAchievements.OnClick");
+            string shown = game.Run("show");
+            Assert.Contains("Achievement_head_harvester", shown);
+            Assert.DoesNotContain("Achievement_head_climber", shown);
+
+            game.Run("click toggleDisplayNextAchievements.OnClick");
+            shown = game.Run("show");
+            Assert.Contains("Achievement_head_climber", shown);
+            Assert.DoesNotContain("Achievement_head_harvester", shown);
+        }
+    }
+
+    [Fact]
     public void TheHighscoreSortsFindsAPlayerByNameAndJumpsToTheOwnRank()
     {
         using (GameSession game = Farm())
