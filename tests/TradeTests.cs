@@ -143,6 +143,22 @@ public class TradeTests
     }
 
     [Fact]
+    public void ALowerPriceToggleTakesTheMiddleOnesPlace()
+    {
+        using (GameSession game = Farm())
+        {
+            game.Run("tap marketplace");
+            game.Run("click GUIMarketplaceSlotElement#2.OnClickActiveSlot");
+            game.Run("click GUIStorageMenuItem#1.OnClickTrash");
+            for (int i = 0; i < 9; i++)
+                game.Run("click UINumberInput.OnClickForward");
+            game.Run("click UIToggle0.OnClick");
+            Assert.Contains("window GUIMarketplaceProductInsert | 10 | 2 | wheat (12x) | 18 | [10]", game.Run("show"));
+            Assert.False(UnityEngine.Engine.Objects.Single(go => go.name == "UIToggle2").GetComponent<UIToggle>().value);
+        }
+    }
+
+    [Fact]
     public void SlotUpgradeWithoutTheMoneyIsOfferedForCoins()
     {
         using (GameSession game = Farm(farm => farm["player"]["money"] = 10))

@@ -1,6 +1,7 @@
 // Stand-ins for NGUI's buttons and toggles: UIButtonColor, UIButton, UIImageButton, UIButtonRotation,
 // UIToggle and UIKeyBinding. A button runs its onClick list when clicked and enabled (UICamera sends
-// OnClick; the start sends it with SendMessage("OnClick")); a toggle runs onChange when its value changes.
+// OnClick; the start sends it with SendMessage("OnClick")); a toggle runs onChange when its value changes, and
+// one of a radio group turned on turns the others of its group off.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -63,6 +64,10 @@ public class UIToggle : MonoBehaviour
     /// </summary>
     public static UIToggle current;
 
+    /// <summary>
+    /// A radio group (0: none): turning one toggle of the group on turns the other active ones off.
+    /// </summary>
+    public int group;
     public bool startsActive;
     public List<EventDelegate> onChange = new List<EventDelegate>();
     private bool isActive;
@@ -72,14 +77,36 @@ public class UIToggle : MonoBehaviour
         get { return isActive; }
         set
         {
-            if (isActive != value)
+            // A toggle of a group goes off only when another of the group goes on.
+            if (group == 0 || value)
             {
-                isActive = value;
-                UIToggle before = current;
-                current = this;
-                EventDelegate.Execute(onChange);
-                current = before;
+                Set(value);
             }
+        }
+    }
+
+    private void Set(bool state)
+    {
+        if (isActive != state)
+        {
+            if (group != 0 && state)
+            {
+                foreach (GameObject go in Engine.Objects)
+                {
+                    foreach (UIToggle other in go.GetComponents<UIToggle>())
+                    {
+                        if (other != this && other.group == group && go.activeInHierarchy)
+                        {
+                            other.Set(false);
+                        }
+                    }
+                }
+            }
+            isActive = state;
+            UIToggle before = current;
+            current = this;
+            EventDelegate.Execute(onChange);
+            current = before;
         }
     }
 
