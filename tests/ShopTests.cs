@@ -196,7 +196,7 @@ public class ShopTests
         {
             game.Run("wait 5");
             game.Run("click GUISpecialOfferButton.OnClick");
-            Assert.Contains("window GUISpecialOffer | popup_specialOffer_starter_headTop | popup_specialOffer_starter_desc | 23:59", game.Run("show"));
+            Assert.Contains("window GUISpecialOffer | x 5 | well | 20% | popup_specialOffer_starter_headTop | popup_specialOffer_starter_desc | 23:59", game.Run("show"));
 
             game.Run("click GUISpecialOffer.OnClickBuy");
             game.Run("wait 5");
