@@ -15,6 +15,14 @@ public abstract class UITweener : MonoBehaviour
     private bool started;
     private float delayLeft;
 
+    /// <summary>
+    /// How far the tween has got: 0 at its start (from), 1 at its end (to).
+    /// </summary>
+    public float tweenFactor
+    {
+        get { return factor; }
+    }
+
     public void PlayForward()
     {
         direction = 1f;
