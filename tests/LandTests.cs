@@ -150,4 +150,19 @@ public class LandTests
             Assert.Equal(0f, ((DecorationManager.TreeDecoration)DecorationManager.Decorations.Single(decoration => decoration.BuildingID == 13)).Duration);
         }
     }
+
+    [Fact]
+    public void ATreeWithNoCropsLeftIsNotHarvested()
+    {
+        using (GameSession game = Farm(farm => farm["structures"].AsArray().Single(structure => (int)structure["uniqueID"] == 13)["cycles"] = 0))
+        {
+            game.Run("tap appletree");
+            Assert.Contains("Crops left: 0", game.Run("show"));
+            game.Run("click GUIRingMenuProduction.OnClickCollect");
+
+            Assert.Single(game.Server.Received("production__harvestBush"));
+            Assert.Equal(3, game.Server.Amount(20));
+            Assert.Equal(0, (int)game.Server.Structure(13)["cycles"]);
+        }
+    }
 }

@@ -293,12 +293,12 @@ namespace GameServer
 
         #region trees
 
-        /// <summary>Picks a tree: its fruit (the item grown on its type) and XP, unless the silo is full; then its cooldown, one crop fewer.</summary>
+        /// <summary>Picks a tree with crops left: its fruit (the item grown on its type) and XP, unless the silo is full; then its cooldown, one crop fewer.</summary>
         private JsonObject production__harvestBush(JsonObject data)
         {
             JsonObject tree = Structure(Int(data["uniqueID"]));
             JsonObject fruit = tree == null || Kind(tree) != "tree" ? null : Find((JsonArray)Config["items"], "structure", Int(tree["type_id"]));
-            if (fruit == null)
+            if (fruit == null || Int(tree["cycles"] ?? 0) <= 0)
             {
                 return null;
             }
@@ -313,7 +313,7 @@ namespace GameServer
             answer["cooldown"] = (double)Int(fruit["duration"]);
             tree["start"] = Now;
             tree["ready"] = Now + Int(fruit["duration"]);
-            tree["cycles"] = Math.Max(0, Int(tree["cycles"] ?? 0) - 1);
+            Add(tree, "cycles", -1);
             return Repeating(answer);
         }
 
