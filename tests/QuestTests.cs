@@ -54,6 +54,13 @@ public class QuestTests
 
             Assert.Contains("window GUINotEnoughCurrency", game.Run("show"));
             Assert.Empty(game.Server.Received("task__skipTaskTimer"));
+
+            // the server's timer runs down too: a refresh (as on resuming) after it brings no second character
+            game.Run("wait 301");
+            NetworkRequests.RefreshGameState();
+            game.Run("wait 1");
+            Assert.True(TaskManager.Tasks.Single(task => task.ID == 3).StartTime <= 0);
+            Assert.Single(TaskManager.Characters, character => character.ID == 3);
         }
     }
 
@@ -192,7 +199,7 @@ public class QuestTests
     {
         using (GameSession game = Farm(farm =>
         {
-            farm["events"][0]["end"] = 0;
+            farm["events"][0]["end"] = 2;
             farm["events"][0]["user"]["amount"] = 30;
         }))
         {

@@ -24,9 +24,10 @@ namespace GameServer
     /// Handlers live in Handlers/, one file per area; Handlers/Loading.cs answers every request of
     /// the loading sequence (also task__getCurrentTasks, task__storyOverview, customers__getTrucks,
     /// customers__getQuests, customers__getSpecialCustomer, shop__getSpecialOffer, wildlife__getQuest),
-    /// copying those areas' lists, which the farm keeps in their answer shape.
-    /// Timers the server runs itself (productions, obstacles, ruins, trees, decorations) are kept
-    /// as absolute times (<see cref="Now"/>) and sent as seconds left.
+    /// copying those areas' lists, which the farm keeps in their answer shape (timers aside).
+    /// Timers (productions, obstacles, ruins, trees, decorations, tasks, customers, trucks, leases,
+    /// wildlife, pets, events, offers) are kept as absolute times (<see cref="Now"/>) and sent as
+    /// seconds left.
     /// POST /mobilepay.php answers "error": the payment server refuses every receipt. A GET of a
     /// .png (news and advertisement pictures) gets a blank picture.
     /// </summary>
@@ -36,6 +37,7 @@ namespace GameServer
 
         private HttpListener listener;
         private int levelAtStart;
+        private bool timersStarted;
 
         /// <summary>The farm: farm.json as loaded, changed by the requests.</summary>
         public JsonObject Farm { get; private set; }
@@ -146,10 +148,35 @@ namespace GameServer
         /// <summary>Logs the request and answers it with the handler of that name.</summary>
         public JsonObject Dispatch(string name, JsonObject data)
         {
+            if (!timersStarted)
+            {
+                StartTimers();
+            }
             Log.Add(new JsonObject { ["request"] = name, ["data"] = data.DeepClone() });
             levelAtStart = Int(Player["level"]);
             JsonObject answer = data["ssid"] == null || (string)data["ssid"] == (string)Player["ssid"] ? Call(name, data) : null;
             return answer ?? new JsonObject { ["response"] = "error" };
+        }
+
+        /// <summary>
+        /// farm.json (and a test's seed) gives the farm's running timers in seconds from its first request; from then on
+        /// they are kept as absolute times. The entries still to come (newTasks, newQuests, newSpecialCustomers,
+        /// wildlifeQuests) keep their timers in seconds, counted from when each comes.
+        /// </summary>
+        private void StartTimers()
+        {
+            timersStarted = true;
+            SetTimers(Farm["tasks"], At, "start");
+            SetTimers(Farm["quests"], At, "start");
+            SetTimers(Farm["trucks"], At, "return", "rental");
+            SetTimers(Farm["specialCustomer"], At, "start");
+            SetTimers(Farm["wildlife"], At, "start");
+            SetTimers(Farm["wildlifeQuest"], At, "next_feeding", "next_feeding_fail");
+            SetTimers(Farm["dogs"], At, "sleep");
+            SetTimers(Farm["cats"], At, "sleep");
+            SetTimers(Farm["events"], At, "end");
+            SetTimers(Farm["specialOffer"], At, "remaining");
+            SetTimers(Farm["paymentbonus"], At, "remaining");
         }
 
         /// <summary>The answer of the handler of that name (null: none, or it refused).</summary>
@@ -178,8 +205,33 @@ namespace GameServer
         public JsonObject Player { get { return (JsonObject)Farm["player"]; } }
         public JsonObject Config { get { return (JsonObject)Farm["config"]; } }
 
-        /// <summary>Seconds since 1970: timers are kept as absolute times and sent as seconds left.</summary>
-        public static int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
+        /// <summary>The stand-in's clock in seconds since 1970: the wall clock, unless set (the start sets the engine's simulated clock).</summary>
+        public static Func<int> Clock = () => (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+
+        /// <summary>Seconds since 1970 on <see cref="Clock"/>: timers are kept as absolute times and sent as seconds left (<see cref="Left"/>).</summary>
+        public static int Now { get { return Clock(); } }
+
+        /// <summary>The absolute time that many seconds from now.</summary>
+        public static int At(JsonNode seconds)
+        {
+            return Now + Int(seconds);
+        }
+
+        /// <summary>Sets the timers of those keys, in an object or in each object of an array, to what change makes of them; returns the node.</summary>
+        public static JsonNode SetTimers(JsonNode node, Func<JsonNode, int> change, params string[] keys)
+        {
+            foreach (JsonNode entry in node is JsonArray ? (IEnumerable<JsonNode>)node : new[] { node })
+            {
+                foreach (string key in keys)
+                {
+                    if (entry?[key] != null)
+                    {
+                        entry[key] = change(entry[key]);
+                    }
+                }
+            }
+            return node;
+        }
 
         /// <summary>A number sent as a JSON number or as a string of digits.</summary>
         public static int Int(JsonNode node)

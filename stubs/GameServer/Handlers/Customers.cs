@@ -16,7 +16,14 @@ namespace GameServer
         private JsonObject customers__serveCustomer(JsonObject data)
         {
             JsonObject quest = Find("quests", "questID", Int(data["questID"]));
-            JsonObject truck = Find("trucks", "return", 0);
+            JsonObject truck = null;
+            foreach (JsonNode home in (JsonArray)Farm["trucks"])
+            {
+                if (truck == null && Ready(home))
+                {
+                    truck = (JsonObject)home;
+                }
+            }
             if (quest == null || truck == null || Missing(new JsonObject { ["money"] = 0, ["items"] = quest["task"].DeepClone() }) != null)
             {
                 return null;
@@ -24,7 +31,7 @@ namespace GameServer
             JsonObject answer = new JsonObject();
             Pay(answer, new JsonObject { ["items"] = quest["task"].DeepClone() });
             Add(truck, "money", Int(quest["money"]));
-            truck["return"] = Int(Config["truckTravel"]);
+            truck["return"] = At(Config["truckTravel"]);
             Replace("quests", quest, "newQuests");
             return Repeating(With(answer, "customers__getTrucks", "customers__getQuests"));
         }
@@ -44,12 +51,12 @@ namespace GameServer
         private JsonObject customers__skipCustomerCooldown(JsonObject data)
         {
             JsonObject quest = Find("quests", "questID", Int(data["questID"]));
-            if (quest?["skip"] == null || Int(quest["start"]) <= 0 || Int(quest["skip"]) > Int(Player["coins"]))
+            if (quest?["skip"] == null || Left(quest["start"]) <= 0 || Int(quest["skip"]) > Int(Player["coins"]))
             {
                 return null;
             }
             Add(Player, "coins", -Int(quest["skip"]));
-            quest["start"] = 0;
+            quest["start"] = Now;
             return Repeating(customers__getQuests(data));
         }
 
@@ -61,7 +68,7 @@ namespace GameServer
                 return null;
             }
             Add(Player, "coins", -Int(Farm["nextSlotPrice"]));
-            ((JsonArray)Farm["quests"]).Add(Pop("newQuests"));
+            ((JsonArray)Farm["quests"]).Add(Next("newQuests"));
             return Repeating(customers__getQuests(data));
         }
 
@@ -71,11 +78,17 @@ namespace GameServer
             JsonArray entries = (JsonArray)Farm[list];
             int index = entries.IndexOf(entry);
             entries.RemoveAt(index);
-            JsonNode next = Pop(pool);
+            JsonNode next = Next(pool);
             if (next != null)
             {
                 entries.Insert(index, next);
             }
+        }
+
+        /// <summary>Takes the first entry waiting in a pool list; its start (seconds from its coming) becomes an absolute time. Null if none waits.</summary>
+        private JsonNode Next(string pool)
+        {
+            return SetTimers(Pop(pool), At, "start");
         }
 
         /// <summary>Removes and returns the first entry of a farm list; null if it is empty.</summary>
@@ -104,6 +117,18 @@ namespace GameServer
 
         #region trucks
 
+        /// <summary>The farm's own truck, or a leased one while its lease runs.</summary>
+        private static bool Leased(JsonNode truck)
+        {
+            return Int(truck["truckID"]) == 1 || Left(truck["rental"]) > 0;
+        }
+
+        /// <summary>A truck at home that may drive.</summary>
+        private static bool Ready(JsonNode truck)
+        {
+            return Left(truck["return"]) == 0 && Leased(truck);
+        }
+
         private JsonObject customers__getTruckPrices(JsonObject data)
         {
             return Pick(Config, "truckPrices");
@@ -123,21 +148,20 @@ namespace GameServer
                 truck = new JsonObject { ["truckID"] = Int(lease["truck_id"]), ["money"] = 0, ["return"] = 0, ["rental"] = 0 };
                 ((JsonArray)Farm["trucks"]).Add(truck);
             }
-            Add(truck, "rental", Int(lease["duration"]));
+            truck["rental"] = System.Math.Max(Now, Int(truck["rental"])) + Int(lease["duration"]);
             Add(Player, "coins", -Int(lease["coins"]));
             return Repeating(customers__getTrucks(data));
         }
 
-        /// <summary>The money the trucks brought back goes to the player; the trucks are home.</summary>
+        /// <summary>The money the trucks back home brought goes to the player.</summary>
         private JsonObject customers__getTruckMoney(JsonObject data)
         {
             foreach (JsonNode truck in (JsonArray)Farm["trucks"])
             {
-                if (Int(truck["money"]) > 0)
+                if (Int(truck["money"]) > 0 && Left(truck["return"]) == 0)
                 {
                     Add(Player, "money", Int(truck["money"]));
                     truck["money"] = 0;
-                    truck["return"] = 0;
                 }
             }
             return Repeating(customers__getTrucks(data));
@@ -147,12 +171,12 @@ namespace GameServer
         private JsonObject customers__bringBackTruck(JsonObject data)
         {
             JsonObject truck = Find("trucks", "truckID", Int(data["truckID"]));
-            if (truck == null || Int(truck["return"]) <= 0 || SkipPrice(Int(truck["return"])) > Int(Player["coins"]))
+            if (truck == null || Left(truck["return"]) <= 0 || SkipPrice(Left(truck["return"])) > Int(Player["coins"]))
             {
                 return null;
             }
-            Add(Player, "coins", -SkipPrice(Int(truck["return"])));
-            truck["return"] = 0;
+            Add(Player, "coins", -SkipPrice(Left(truck["return"])));
+            truck["return"] = Now;
             return Repeating(customers__getTrucks(data));
         }
 
@@ -194,7 +218,7 @@ namespace GameServer
         private JsonObject customers__skipSpecialCustomerCooldownPrice(JsonObject data)
         {
             JsonNode customer = Farm["specialCustomer"];
-            return customer == null || Int(customer["start"]) <= 0 ? null : new JsonObject { ["skipPrice"] = SkipPrice(Int(customer["start"])) };
+            return customer == null || Left(customer["start"]) <= 0 ? null : new JsonObject { ["skipPrice"] = SkipPrice(Left(customer["start"])) };
         }
 
         /// <summary>The waiting wholesale customer comes at once for coins.</summary>
@@ -206,14 +230,14 @@ namespace GameServer
                 return null;
             }
             Add(Player, "coins", -Int(price["skipPrice"]));
-            Farm["specialCustomer"]["start"] = 0;
+            Farm["specialCustomer"]["start"] = Now;
             return Repeating(customers__getSpecialCustomer(data));
         }
 
         /// <summary>The first waiting wholesale customer comes next; none: no wholesale customer.</summary>
         private void NextSpecialCustomer()
         {
-            JsonNode next = Pop("newSpecialCustomers");
+            JsonNode next = Next("newSpecialCustomers");
             if (next == null)
             {
                 Farm.Remove("specialCustomer");

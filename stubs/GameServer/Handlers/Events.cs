@@ -8,7 +8,7 @@ namespace GameServer
     {
         private const int HighscorePageSize = 10;
 
-        /// <summary>The events whose rewards were not yet received, each with its seconds left (as the farm holds them).</summary>
+        /// <summary>The events whose rewards were not yet received, each with its seconds left.</summary>
         private JsonObject event__getRunningEventsInformation(JsonObject data)
         {
             JsonArray events = new JsonArray();
@@ -18,7 +18,7 @@ namespace GameServer
                 {
                     continue;
                 }
-                events.Add(Pick((JsonObject)entry, "type", "eventID", "name", "end", "user", "eventdata", "rewards"));
+                events.Add(SetTimers(Pick((JsonObject)entry, "type", "eventID", "name", "end", "user", "eventdata", "rewards"), Left, "end"));
             }
             return new JsonObject { ["events"] = events };
         }

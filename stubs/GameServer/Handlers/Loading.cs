@@ -117,27 +117,45 @@ namespace GameServer
 
         private JsonObject task__getCurrentTasks(JsonObject data)
         {
-            return Pick(Farm, "tasks");
+            JsonObject answer = Pick(Farm, "tasks");
+            SetTimers(answer["tasks"], Left, "start");
+            return answer;
         }
 
+        /// <summary>The trucks but those whose lease ran out, home, with no money.</summary>
         private JsonObject customers__getTrucks(JsonObject data)
         {
-            return Pick(Farm, "trucks");
+            JsonArray trucks = new JsonArray();
+            foreach (JsonNode truck in (JsonArray)Farm["trucks"])
+            {
+                if (Leased(truck) || Left(truck["return"]) > 0 || Int(truck["money"]) > 0)
+                {
+                    trucks.Add(SetTimers(truck.DeepClone(), Left, "return", "rental"));
+                }
+            }
+            return new JsonObject { ["trucks"] = trucks };
         }
 
         private JsonObject customers__getQuests(JsonObject data)
         {
-            return Pick(Farm, "quests", "nextSlotPrice");
+            JsonObject answer = Pick(Farm, "quests", "nextSlotPrice");
+            SetTimers(answer["quests"], Left, "start");
+            return answer;
         }
 
         private JsonObject customers__getSpecialCustomer(JsonObject data)
         {
-            return Pick(Farm, "specialCustomer");
+            JsonObject answer = Pick(Farm, "specialCustomer");
+            SetTimers(answer["specialCustomer"], Left, "start");
+            return answer;
         }
 
         private JsonObject shop__getSpecialOffer(JsonObject data)
         {
-            return Pick(Farm, "specialOffer", "paymentbonus");
+            JsonObject answer = Pick(Farm, "specialOffer", "paymentbonus");
+            SetTimers(answer["specialOffer"], Left, "remaining");
+            SetTimers(answer["paymentbonus"], Left, "remaining");
+            return answer;
         }
 
         private JsonObject user__checkGifts(JsonObject data)
@@ -157,7 +175,10 @@ namespace GameServer
 
         private JsonObject wildlife__getQuest(JsonObject data)
         {
-            return Pick(Farm, "wildlife", "wildlifeQuest");
+            JsonObject answer = Pick(Farm, "wildlife", "wildlifeQuest");
+            SetTimers(answer["wildlife"], Left, "start");
+            SetTimers(answer["wildlifeQuest"], Left, "next_feeding", "next_feeding_fail");
+            return answer;
         }
 
         private JsonObject user__initializeFarm(JsonObject data)
@@ -174,7 +195,7 @@ namespace GameServer
         /// <summary>Unread mails, open invites, pets, totals, news, events, the daily bonus, friend hearts, markets holding money, the advertisement.</summary>
         private JsonObject user__statusUpdate(JsonObject data)
         {
-            JsonObject answer = new JsonObject { ["mails"] = 0, ["invites"] = 0, ["dogs"] = Farm["dogs"].DeepClone(), ["cats"] = Farm["cats"].DeepClone() };
+            JsonObject answer = new JsonObject { ["mails"] = 0, ["invites"] = 0, ["dogs"] = SetTimers(Farm["dogs"].DeepClone(), Left, "sleep"), ["cats"] = SetTimers(Farm["cats"].DeepClone(), Left, "sleep") };
             foreach (JsonNode message in (JsonArray)Farm["messages"])
             {
                 if (Int(message["receiver_id"]) == Int(Player["user_id"]) && (string)message["new"] == "1")

@@ -26,7 +26,7 @@ namespace GameServer
         private JsonObject task__getTaskTimerCost(JsonObject data)
         {
             JsonObject task = Find("tasks", "task_id", Int(data["taskID"]));
-            return task == null || Int(task["start"]) <= 0 ? null : new JsonObject { ["cost"] = SkipPrice(Int(task["start"])) };
+            return task == null || Left(task["start"]) <= 0 ? null : new JsonObject { ["cost"] = SkipPrice(Left(task["start"])) };
         }
 
         /// <summary>A task still on its way comes at once for coins.</summary>
@@ -38,7 +38,7 @@ namespace GameServer
                 return null;
             }
             Add(Player, "coins", -Int(cost["cost"]));
-            Find("tasks", "task_id", Int(data["taskID"]))["start"] = 0;
+            Find("tasks", "task_id", Int(data["taskID"]))["start"] = Now;
             return Repeating(task__getCurrentTasks(data));
         }
 

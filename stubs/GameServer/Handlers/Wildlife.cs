@@ -11,7 +11,10 @@ namespace GameServer
 
         private JsonObject wildlife__petStatus(JsonObject data)
         {
-            return Repeating(Pick(Farm, "dogs", "cats"));
+            JsonObject answer = Pick(Farm, "dogs", "cats");
+            SetTimers(answer["dogs"], Left, "sleep");
+            SetTimers(answer["cats"], Left, "sleep");
+            return Repeating(answer);
         }
 
         private JsonObject wildlife__wakeUpKitten(JsonObject data)
@@ -32,8 +35,8 @@ namespace GameServer
             {
                 return null;
             }
-            pet["sleep"] = Int(Config[kind + "MoneyInterval"]);
-            return new JsonObject { [kind] = pet.DeepClone() };
+            pet["sleep"] = At(Config[kind + "MoneyInterval"]);
+            return new JsonObject { [kind] = SetTimers(pet.DeepClone(), Left, "sleep") };
         }
 
         /// <summary>Names a pet anew for the rename cost in coins.</summary>
@@ -151,8 +154,8 @@ namespace GameServer
                 Pay(answer, cost);
             }
             Add(quest, "feed_amounts", -1);
-            quest["next_feeding"] = Int(quest["interval"]);
-            quest["next_feeding_fail"] = Int(quest["interval"]) + Int(quest["window"]);
+            quest["next_feeding"] = At(quest["interval"]);
+            quest["next_feeding_fail"] = At(quest["interval"]) + Int(quest["window"]);
             return Repeating(With(answer, "wildlife__getQuest"));
         }
 
@@ -190,13 +193,13 @@ namespace GameServer
             JsonObject quest = (JsonObject)Pop("wildlifeQuests")["quest"].DeepClone();
             if (kind == "deer")
             {
-                quest["next_feeding"] = 0;
-                quest["next_feeding_fail"] = Int(quest["window"]);
+                quest["next_feeding"] = Now;
+                quest["next_feeding_fail"] = At(quest["window"]);
             }
-            wildlife["start"] = 0;
+            wildlife["start"] = Now;
             wildlife["running"] = 1;
             Farm["wildlifeQuest"] = quest;
-            return Pick(Farm, "wildlifeQuest");
+            return new JsonObject { ["wildlifeQuest"] = SetTimers(quest.DeepClone(), Left, "next_feeding", "next_feeding_fail") };
         }
 
         /// <summary>The data of the running quest of that kind; null if none.</summary>
@@ -214,7 +217,7 @@ namespace GameServer
             JsonArray next = (JsonArray)Farm["wildlifeQuests"];
             if (next.Count > 0)
             {
-                Farm["wildlife"] = new JsonObject { ["type"] = (string)next[0]["type"], ["start"] = Int(next[0]["delay"]), ["running"] = 0 };
+                Farm["wildlife"] = new JsonObject { ["type"] = (string)next[0]["type"], ["start"] = At(next[0]["delay"]), ["running"] = 0 };
             }
             return With(answer, "wildlife__getQuest");
         }
