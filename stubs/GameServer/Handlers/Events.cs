@@ -41,7 +41,8 @@ namespace GameServer
 
         /// <summary>
         /// Hands out the rewards not yet received: a collect event's milestones reached (money and
-        /// coins at once, structures and items as gifts), a gift event's structure as a gift.
+        /// coins at once, structures and items as gifts), a gift event's structure as a gift. The
+        /// answer carries the gifts and the new totals.
         /// </summary>
         private JsonObject event__receiveRewards(JsonObject data)
         {
@@ -77,7 +78,7 @@ namespace GameServer
             }
             JsonObject answer = user__checkGifts(data);
             answer["eventID"] = Int(entry["eventID"]);
-            return answer;
+            return Repeating(answer);
         }
 
         private static JsonNode FindValue(JsonArray array, int value)
