@@ -147,6 +147,24 @@ public class QuestTests
     }
 
     [Fact]
+    public void ADeerAbandonedBeforeItsStartLeaves()
+    {
+        using (GameSession game = Farm(QuickDeer))
+        {
+            game.Run("tap Cat");
+            game.Run("click GUIWildlifeQuestPetFinish.OnClickReward");
+            game.Run("wait 2");
+            game.Run("tap WildlifeDeer");
+            game.Run("click GUIWildlifeQuestStart.OnClickAbandon");
+
+            Assert.Single(game.Server.Received("wildlife__abortDeerQuest"));
+            Assert.Empty(game.Server.Received("user__initializeFarm").Skip(1));
+            Assert.Contains("no world object WildlifeDeer", game.Run("tap WildlifeDeer"));
+            Assert.Equal("dog", (string)game.Server.Farm["wildlife"]["type"]);
+        }
+    }
+
+    [Fact]
     public void TheCatIsKeptAndNamedAndTheDogWokenAndRenamed()
     {
         using (GameSession game = Farm())

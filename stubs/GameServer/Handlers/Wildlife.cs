@@ -171,10 +171,19 @@ namespace GameServer
             return Repeating(NextWildlife(new JsonObject()));
         }
 
-        /// <summary>The deer leaves unfed or hungry; the next quest comes.</summary>
+        /// <summary>The deer leaves unfed or hungry, or abandoned before its start (its data leaves the list of quests to come); the next quest comes.</summary>
         private JsonObject wildlife__abortDeerQuest(JsonObject data)
         {
-            return RunningWildlife("deer") == null ? null : NextWildlife(new JsonObject());
+            JsonNode wildlife = Farm["wildlife"];
+            if (wildlife == null || (string)wildlife["type"] != "deer")
+            {
+                return null;
+            }
+            if (Int(wildlife["running"]) != 1)
+            {
+                Pop("wildlifeQuests");
+            }
+            return NextWildlife(new JsonObject());
         }
 
         #endregion
