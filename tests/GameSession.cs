@@ -42,7 +42,7 @@ public sealed class GameSession : IDisposable
             farm["news"] = new System.Text.Json.Nodes.JsonArray();
             farm["player"]["bonusDay"] = GameServer.Server.Now / 86400;
             if (!storyReward)
-                farm["storytasks"][0]["finished"] = 0;
+                farm["storytasks"][0]["item_1_need"] = 50;
             if (seed != null)
                 seed(farm);
         });

@@ -80,6 +80,17 @@ public class QuestTests
             Assert.Equal(11, (int)game.Server.Received("task__storyClaimReward").Single()["id"]);
             Assert.Equal(1, (int)game.Server.Farm["storytasks"][0]["rewarded"]);
             Assert.Contains("money 550, coins 21", game.Run("show"));
+
+            // a third chicken bought finishes quest 2, claimed when the quests are opened again
+            game.Run("click GUIStoryQuest.OnClickClose");
+            game.Run("click GUIActionBar.OnClickShop");
+            game.Run("click GUIShop.OnClickAnimals");
+            game.Run("click GUIShopElement#1.OnClickBuy");
+            game.Run("click GUIShopInfo.OnClickBuy");
+            game.Run("click GUIStoryQuestButton.OnClickOpen");
+            Assert.Contains("window GUIStoryQuestCompleted | 80 | 20 | popup_storyQuest_desc", game.Run("show"));
+            Assert.Equal(12, (int)game.Server.Received("task__storyClaimReward").Last()["id"]);
+            Assert.Contains("money 600, coins 21", game.Run("show"));
         }
     }
 

@@ -56,7 +56,7 @@ public class StartTests
             farm["player"]["tutorial"] = 1;
             // A new farm: no trees or decorations, no story reward waiting.
             farm["structures"] = new FarmArray(farm["structures"].AsArray().Where(s => (int)s["type_id"] != 38 && (int)s["type_id"] < 50).Select(s => s.DeepClone()).ToArray());
-            farm["storytasks"][0]["finished"] = 0;
+            farm["storytasks"][0]["item_1_need"] = 50;
         }))
         {
             string shown = game.Run("show");

@@ -168,8 +168,26 @@ namespace GameServer
             return new JsonObject { ["gifts"] = gifts };
         }
 
+        /// <summary>
+        /// The story quests, each element's "have" counted from the farm (buildings or animals of its
+        /// type, items held); a quest is finished once every element has what it needs.
+        /// </summary>
         private JsonObject task__storyOverview(JsonObject data)
         {
+            foreach (JsonNode quest in (JsonArray)Farm["storytasks"])
+            {
+                bool finished = true;
+                foreach (string element in new[] { "structure_1_", "structure_2_", "animal_", "item_1_", "item_2_", "item_3_" })
+                {
+                    if (quest[element + "id"] != null)
+                    {
+                        int id = Int(quest[element + "id"]);
+                        quest[element + "have"] = element.StartsWith("item") ? Amount(id) : Count(id);
+                        finished &= Int(quest[element + "have"]) >= Int(quest[element + "need"]);
+                    }
+                }
+                quest["finished"] = finished || Int(quest["rewarded"]) == 1 ? 1 : 0;
+            }
             return Pick(Farm, "storytasks", "taskDetails");
         }
 
