@@ -70,7 +70,7 @@ public class TradeTests
     [Fact]
     public void LeasedTruckShowsItsLeasingTimeAndATravellingTruckIsBroughtBackForACoin()
     {
-        using (GameSession game = Farm())
+        using (GameSession game = Farm(farm => farm["items"]["25"] = 3))
         {
             game.Run("tap tradingpost");
             game.Run("click GUICustomer.OnClickLeaseTruck");
@@ -83,6 +83,12 @@ public class TradeTests
             game.Run("tap tradingpost");
             game.Run("click GUICustomerElement#1.OnClickActiveSlot");
             game.Run("click GUICustomer.OnClickDeliver");
+            // the leased truck, at home, is listed first and carries the second delivery
+            game.Run("tap tradingpost");
+            game.Run("click GUICustomerElement#2.OnClickActiveSlot");
+            game.Run("click GUICustomer.OnClickDeliver");
+            Assert.Equal(2, (int)game.Server.Received("customers__serveCustomer").Last()["questID"]);
+            Assert.Equal(60, (int)game.Server.Find("trucks", "truckID", 2)["money"]);
             game.Run("tap tradingpost");
             game.Run("click GUICustomer.OnClickDeliver");
             game.Run("click GUITruckAccelerate.OnClickAccelerate");

@@ -122,15 +122,21 @@ namespace GameServer
             return answer;
         }
 
-        /// <summary>The trucks but those whose lease ran out, home, with no money.</summary>
+        /// <summary>
+        /// The trucks but those whose lease ran out, home, with no money; those at home that may drive
+        /// first (the client sends a customer's goods only when the first truck is home).
+        /// </summary>
         private JsonObject customers__getTrucks(JsonObject data)
         {
             JsonArray trucks = new JsonArray();
-            foreach (JsonNode truck in (JsonArray)Farm["trucks"])
+            foreach (bool ready in new[] { true, false })
             {
-                if (Leased(truck) || Left(truck["return"]) > 0 || Int(truck["money"]) > 0)
+                foreach (JsonNode truck in (JsonArray)Farm["trucks"])
                 {
-                    trucks.Add(SetTimers(truck.DeepClone(), Left, "return", "rental"));
+                    if (Ready(truck) == ready && (Leased(truck) || Left(truck["return"]) > 0 || Int(truck["money"]) > 0))
+                    {
+                        trucks.Add(SetTimers(truck.DeepClone(), Left, "return", "rental"));
+                    }
                 }
             }
             return new JsonObject { ["trucks"] = trucks };
