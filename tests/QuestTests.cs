@@ -154,6 +154,8 @@ public class QuestTests
             Assert.Empty(UnityEngine.Engine.Exceptions);
             Assert.Contains("no world object WildlifeDeer", game.Run("tap WildlifeDeer"));
             Assert.Equal("dog", (string)game.Server.Farm["wildlife"]["type"]);
+            // the quests started come round again
+            Assert.Equal(new[] { "dog", "cat", "deer" }, game.Server.Farm["wildlifeQuests"].AsArray().Select(quest => (string)quest["type"]));
         }
     }
 

@@ -48,7 +48,9 @@ public class TradeTests
             game.Run("click GUIDeleteQuest.OnClickDelete");
 
             Assert.Equal(2, (int)game.Server.Received("customers__skipCustomer").Single()["questID"]);
-            Assert.Contains("window GUICustomer | 2/2 | 30 | 2/2 | 40 | 5 | 5 | trading_ready", game.Run("show"));
+            // the dismissed customer comes again after its wait
+            Assert.Contains("window GUICustomer | 2/2 | 30 | 2 | trading_nextCustomer  00:05:00 | 2/2 | 40 | 5 | trading_ready", game.Run("show"));
+            Assert.Equal(2, (int)game.Server.Farm["quests"][1]["questID"]);
             Assert.Contains("coins 14", game.Run("show"));
         }
     }

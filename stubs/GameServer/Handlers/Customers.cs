@@ -32,7 +32,7 @@ namespace GameServer
             Pay(answer, new JsonObject { ["items"] = quest["task"].DeepClone() });
             Add(truck, "money", Int(quest["money"]));
             truck["return"] = At(Config["truckTravel"]);
-            Replace("quests", quest, "newQuests");
+            Replace("quests", quest, "newQuests", true);
             return Repeating(With(answer, "customers__getTrucks", "customers__getQuests"));
         }
 
@@ -43,7 +43,7 @@ namespace GameServer
             {
                 return null;
             }
-            Replace("quests", quest, "newQuests");
+            Replace("quests", quest, "newQuests", true);
             return Repeating(customers__getQuests(data));
         }
 
@@ -72,12 +72,20 @@ namespace GameServer
             return Repeating(customers__getQuests(data));
         }
 
-        /// <summary>Takes an entry out of a farm list; the first one waiting in the pool list (if any) takes its place.</summary>
-        private void Replace(string list, JsonObject entry, string pool)
+        /// <summary>
+        /// Takes an entry out of a farm list; the first one waiting in the pool list (if any) takes its
+        /// place. Again: the entry goes to the end of the pool, to come after the wait of the first one
+        /// waiting there.
+        /// </summary>
+        private void Replace(string list, JsonObject entry, string pool, bool again = false)
         {
             JsonArray entries = (JsonArray)Farm[list];
             int index = entries.IndexOf(entry);
             entries.RemoveAt(index);
+            if (again)
+            {
+                Requeue(pool, entry);
+            }
             JsonNode next = Next(pool);
             if (next != null)
             {
@@ -89,6 +97,14 @@ namespace GameServer
         private JsonNode Next(string pool)
         {
             return SetTimers(Pop(pool), At, "start");
+        }
+
+        /// <summary>Puts a used entry at the end of a pool list, its start the wait of the first one waiting there (none: the config's customerCooldown).</summary>
+        private void Requeue(string pool, JsonObject entry)
+        {
+            JsonArray entries = (JsonArray)Farm[pool];
+            entry["start"] = Int(entries.Count > 0 ? entries[0]["start"] : Config["customerCooldown"]);
+            entries.Add(entry);
         }
 
         /// <summary>Removes and returns the first entry of a farm list; null if it is empty.</summary>
@@ -234,18 +250,13 @@ namespace GameServer
             return Repeating(customers__getSpecialCustomer(data));
         }
 
-        /// <summary>The first waiting wholesale customer comes next; none: no wholesale customer.</summary>
+        /// <summary>The wholesale customer goes to the end of the waiting ones; the first waiting one comes next.</summary>
         private void NextSpecialCustomer()
         {
-            JsonNode next = Next("newSpecialCustomers");
-            if (next == null)
-            {
-                Farm.Remove("specialCustomer");
-            }
-            else
-            {
-                Farm["specialCustomer"] = next;
-            }
+            JsonObject customer = (JsonObject)Farm["specialCustomer"];
+            Farm.Remove("specialCustomer");
+            Requeue("newSpecialCustomers", customer);
+            Farm["specialCustomer"] = Next("newSpecialCustomers");
         }
 
         #endregion

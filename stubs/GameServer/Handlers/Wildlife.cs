@@ -1,6 +1,7 @@
 // Stand-in for the game's server: pets and wildlife quests (PROTOCOL.md section 13). "wildlife" is
 // the quest on the farm now; "wildlifeQuests" lists the quests to come, the first of them being
-// the one on the farm until it starts ("wildlifeQuest" then holds its data).
+// the one on the farm until it starts ("wildlifeQuest" then holds its data, and it goes round to
+// the end of the list).
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -171,7 +172,7 @@ namespace GameServer
             return Repeating(NextWildlife(new JsonObject()));
         }
 
-        /// <summary>The deer leaves unfed or hungry, or abandoned before its start (its data leaves the list of quests to come); the next quest comes.</summary>
+        /// <summary>The deer leaves unfed or hungry, or abandoned before its start (its data goes to the end of the quests to come); the next quest comes.</summary>
         private JsonObject wildlife__abortDeerQuest(JsonObject data)
         {
             JsonNode wildlife = Farm["wildlife"];
@@ -181,7 +182,7 @@ namespace GameServer
             }
             if (Int(wildlife["running"]) != 1)
             {
-                Pop("wildlifeQuests");
+                ((JsonArray)Farm["wildlifeQuests"]).Add(Pop("wildlifeQuests"));
             }
             return NextWildlife(new JsonObject());
         }
@@ -189,8 +190,8 @@ namespace GameServer
         #endregion
 
         /// <summary>
-        /// Starts the quest on the farm if it is of that kind and not running: its data leaves the
-        /// list of quests to come; a deer is hungry at once and leaves if not fed within its window.
+        /// Starts the quest on the farm if it is of that kind and not running: its data goes to the end
+        /// of the quests to come, to come again; a deer is hungry at once and leaves if not fed within its window.
         /// </summary>
         private JsonObject StartWildlife(string kind)
         {
@@ -199,7 +200,9 @@ namespace GameServer
             {
                 return null;
             }
-            JsonObject quest = (JsonObject)Pop("wildlifeQuests")["quest"].DeepClone();
+            JsonNode started = Pop("wildlifeQuests");
+            ((JsonArray)Farm["wildlifeQuests"]).Add(started);
+            JsonObject quest = (JsonObject)started["quest"].DeepClone();
             if (kind == "deer")
             {
                 quest["next_feeding"] = Now;
