@@ -54,6 +54,13 @@ public class QuestTests
 
             Assert.Contains("window GUINotEnoughCurrency", game.Run("show"));
             Assert.Empty(game.Server.Received("task__skipTaskTimer"));
+
+            // the server's timer runs down too: a refresh (as on resuming) after it brings no second character
+            game.Run("wait 301");
+            NetworkRequests.RefreshGameState();
+            game.Run("wait 1");
+            Assert.True(TaskManager.Tasks.Single(task => task.ID == 3).StartTime <= 0);
+            Assert.Single(TaskManager.Characters, character => character.ID == 3);
         }
     }
 
@@ -73,6 +80,17 @@ public class QuestTests
             Assert.Equal(11, (int)game.Server.Received("task__storyClaimReward").Single()["id"]);
             Assert.Equal(1, (int)game.Server.Farm["storytasks"][0]["rewarded"]);
             Assert.Contains("money 550, coins 21", game.Run("show"));
+
+            // a third chicken bought finishes quest 2, claimed when the quests are opened again
+            game.Run("click GUIStoryQuest.OnClickClose");
+            game.Run("click GUIActionBar.OnClickShop");
+            game.Run("click GUIShop.OnClickAnimals");
+            game.Run("click GUIShopElement#1.OnClickBuy");
+            game.Run("click GUIShopInfo.OnClickBuy");
+            game.Run("click GUIStoryQuestButton.OnClickOpen");
+            Assert.Contains("window GUIStoryQuestCompleted | 80 | 20 | popup_storyQuest_desc", game.Run("show"));
+            Assert.Equal(12, (int)game.Server.Received("task__storyClaimReward").Last()["id"]);
+            Assert.Contains("money 600, coins 21", game.Run("show"));
         }
     }
 
@@ -134,6 +152,26 @@ public class QuestTests
             Assert.Contains("popup | popup_wildlifeDeerDeath | Okay", game.Run("show"));
             Assert.Single(game.Server.Received("wildlife__abortDeerQuest"));
             Assert.Empty(UnityEngine.Engine.Exceptions);
+            Assert.Contains("no world object WildlifeDeer", game.Run("tap WildlifeDeer"));
+            Assert.Equal("dog", (string)game.Server.Farm["wildlife"]["type"]);
+            // the quests started come round again
+            Assert.Equal(new[] { "dog", "cat", "deer" }, game.Server.Farm["wildlifeQuests"].AsArray().Select(quest => (string)quest["type"]));
+        }
+    }
+
+    [Fact]
+    public void ADeerAbandonedBeforeItsStartLeaves()
+    {
+        using (GameSession game = Farm(QuickDeer))
+        {
+            game.Run("tap Cat");
+            game.Run("click GUIWildlifeQuestPetFinish.OnClickReward");
+            game.Run("wait 2");
+            game.Run("tap WildlifeDeer");
+            game.Run("click GUIWildlifeQuestStart.OnClickAbandon");
+
+            Assert.Single(game.Server.Received("wildlife__abortDeerQuest"));
+            Assert.Empty(game.Server.Received("user__initializeFarm").Skip(1));
             Assert.Contains("no world object WildlifeDeer", game.Run("tap WildlifeDeer"));
             Assert.Equal("dog", (string)game.Server.Farm["wildlife"]["type"]);
         }
@@ -205,7 +243,7 @@ public class QuestTests
     {
         using (GameSession game = Farm(farm =>
         {
-            farm["events"][0]["end"] = 0;
+            farm["events"][0]["end"] = 2;
             farm["events"][0]["user"]["amount"] = 30;
         }))
         {
@@ -217,6 +255,9 @@ public class QuestTests
 
             Assert.Equal(1, (int)game.Server.Received("event__receiveRewards").Single()["eventID"]);
             Assert.Equal(4, SpecialOfferManager.ActualGifts.Count);
+            // the answer carries the new totals (a second call pays nothing more)
+            FarmObject totals = game.Server.Call("event__receiveRewards", new FarmObject { ["eventID"] = 1 });
+            Assert.Equal(new[] { 550, 22 }, new[] { (int)totals["money"], (int)totals["coins"] });
             Assert.Single(EventManager.Events);
             Assert.Contains("no active GUISpecialOfferButton #3 (2 active)", game.Run("click GUISpecialOfferButton#3.OnClick"));
         }

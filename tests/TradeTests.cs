@@ -48,7 +48,9 @@ public class TradeTests
             game.Run("click GUIDeleteQuest.OnClickDelete");
 
             Assert.Equal(2, (int)game.Server.Received("customers__skipCustomer").Single()["questID"]);
-            Assert.Contains("window GUICustomer | 2/2 | 30 | 2/2 | 40 | 5 | 5 | trading_ready", game.Run("show"));
+            // the dismissed customer comes again after its wait
+            Assert.Contains("window GUICustomer | 2/2 | 30 | 2 | trading_nextCustomer  00:05:00 | 2/2 | 40 | 5 | trading_ready", game.Run("show"));
+            Assert.Equal(2, (int)game.Server.Farm["quests"][1]["questID"]);
             Assert.Contains("coins 14", game.Run("show"));
         }
     }
@@ -70,7 +72,7 @@ public class TradeTests
     [Fact]
     public void LeasedTruckShowsItsLeasingTimeAndATravellingTruckIsBroughtBackForACoin()
     {
-        using (GameSession game = Farm())
+        using (GameSession game = Farm(farm => farm["items"]["25"] = 3))
         {
             game.Run("tap tradingpost");
             game.Run("click GUICustomer.OnClickLeaseTruck");
@@ -83,6 +85,12 @@ public class TradeTests
             game.Run("tap tradingpost");
             game.Run("click GUICustomerElement#1.OnClickActiveSlot");
             game.Run("click GUICustomer.OnClickDeliver");
+            // the leased truck, at home, is listed first and carries the second delivery
+            game.Run("tap tradingpost");
+            game.Run("click GUICustomerElement#2.OnClickActiveSlot");
+            game.Run("click GUICustomer.OnClickDeliver");
+            Assert.Equal(2, (int)game.Server.Received("customers__serveCustomer").Last()["questID"]);
+            Assert.Equal(60, (int)game.Server.Find("trucks", "truckID", 2)["money"]);
             game.Run("tap tradingpost");
             game.Run("click GUICustomer.OnClickDeliver");
             game.Run("click GUITruckAccelerate.OnClickAccelerate");

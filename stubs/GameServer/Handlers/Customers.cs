@@ -16,7 +16,14 @@ namespace GameServer
         private JsonObject customers__serveCustomer(JsonObject data)
         {
             JsonObject quest = Find("quests", "questID", Int(data["questID"]));
-            JsonObject truck = Find("trucks", "return", 0);
+            JsonObject truck = null;
+            foreach (JsonNode home in (JsonArray)Farm["trucks"])
+            {
+                if (truck == null && Ready(home))
+                {
+                    truck = (JsonObject)home;
+                }
+            }
             if (quest == null || truck == null || Missing(new JsonObject { ["money"] = 0, ["items"] = quest["task"].DeepClone() }) != null)
             {
                 return null;
@@ -24,8 +31,8 @@ namespace GameServer
             JsonObject answer = new JsonObject();
             Pay(answer, new JsonObject { ["items"] = quest["task"].DeepClone() });
             Add(truck, "money", Int(quest["money"]));
-            truck["return"] = Int(Config["truckTravel"]);
-            Replace("quests", quest, "newQuests");
+            truck["return"] = At(Config["truckTravel"]);
+            Replace("quests", quest, "newQuests", true);
             return Repeating(With(answer, "customers__getTrucks", "customers__getQuests"));
         }
 
@@ -36,7 +43,7 @@ namespace GameServer
             {
                 return null;
             }
-            Replace("quests", quest, "newQuests");
+            Replace("quests", quest, "newQuests", true);
             return Repeating(customers__getQuests(data));
         }
 
@@ -44,12 +51,12 @@ namespace GameServer
         private JsonObject customers__skipCustomerCooldown(JsonObject data)
         {
             JsonObject quest = Find("quests", "questID", Int(data["questID"]));
-            if (quest?["skip"] == null || Int(quest["start"]) <= 0 || Int(quest["skip"]) > Int(Player["coins"]))
+            if (quest?["skip"] == null || Left(quest["start"]) <= 0 || Int(quest["skip"]) > Int(Player["coins"]))
             {
                 return null;
             }
             Add(Player, "coins", -Int(quest["skip"]));
-            quest["start"] = 0;
+            quest["start"] = Now;
             return Repeating(customers__getQuests(data));
         }
 
@@ -61,21 +68,43 @@ namespace GameServer
                 return null;
             }
             Add(Player, "coins", -Int(Farm["nextSlotPrice"]));
-            ((JsonArray)Farm["quests"]).Add(Pop("newQuests"));
+            ((JsonArray)Farm["quests"]).Add(Next("newQuests"));
             return Repeating(customers__getQuests(data));
         }
 
-        /// <summary>Takes an entry out of a farm list; the first one waiting in the pool list (if any) takes its place.</summary>
-        private void Replace(string list, JsonObject entry, string pool)
+        /// <summary>
+        /// Takes an entry out of a farm list; the first one waiting in the pool list (if any) takes its
+        /// place. Again: the entry goes to the end of the pool, to come after the wait of the first one
+        /// waiting there.
+        /// </summary>
+        private void Replace(string list, JsonObject entry, string pool, bool again = false)
         {
             JsonArray entries = (JsonArray)Farm[list];
             int index = entries.IndexOf(entry);
             entries.RemoveAt(index);
-            JsonNode next = Pop(pool);
+            if (again)
+            {
+                Requeue(pool, entry);
+            }
+            JsonNode next = Next(pool);
             if (next != null)
             {
                 entries.Insert(index, next);
             }
+        }
+
+        /// <summary>Takes the first entry waiting in a pool list; its start (seconds from its coming) becomes an absolute time. Null if none waits.</summary>
+        private JsonNode Next(string pool)
+        {
+            return SetTimers(Pop(pool), At, "start");
+        }
+
+        /// <summary>Puts a used entry at the end of a pool list, its start the wait of the first one waiting there (none: the config's customerCooldown).</summary>
+        private void Requeue(string pool, JsonObject entry)
+        {
+            JsonArray entries = (JsonArray)Farm[pool];
+            entry["start"] = Int(entries.Count > 0 ? entries[0]["start"] : Config["customerCooldown"]);
+            entries.Add(entry);
         }
 
         /// <summary>Removes and returns the first entry of a farm list; null if it is empty.</summary>
@@ -104,6 +133,18 @@ namespace GameServer
 
         #region trucks
 
+        /// <summary>The farm's own truck, or a leased one while its lease runs.</summary>
+        private static bool Leased(JsonNode truck)
+        {
+            return Int(truck["truckID"]) == 1 || Left(truck["rental"]) > 0;
+        }
+
+        /// <summary>A truck at home that may drive.</summary>
+        private static bool Ready(JsonNode truck)
+        {
+            return Left(truck["return"]) == 0 && Leased(truck);
+        }
+
         private JsonObject customers__getTruckPrices(JsonObject data)
         {
             return Pick(Config, "truckPrices");
@@ -123,21 +164,20 @@ namespace GameServer
                 truck = new JsonObject { ["truckID"] = Int(lease["truck_id"]), ["money"] = 0, ["return"] = 0, ["rental"] = 0 };
                 ((JsonArray)Farm["trucks"]).Add(truck);
             }
-            Add(truck, "rental", Int(lease["duration"]));
+            truck["rental"] = System.Math.Max(Now, Int(truck["rental"])) + Int(lease["duration"]);
             Add(Player, "coins", -Int(lease["coins"]));
             return Repeating(customers__getTrucks(data));
         }
 
-        /// <summary>The money the trucks brought back goes to the player; the trucks are home.</summary>
+        /// <summary>The money the trucks back home brought goes to the player.</summary>
         private JsonObject customers__getTruckMoney(JsonObject data)
         {
             foreach (JsonNode truck in (JsonArray)Farm["trucks"])
             {
-                if (Int(truck["money"]) > 0)
+                if (Int(truck["money"]) > 0 && Left(truck["return"]) == 0)
                 {
                     Add(Player, "money", Int(truck["money"]));
                     truck["money"] = 0;
-                    truck["return"] = 0;
                 }
             }
             return Repeating(customers__getTrucks(data));
@@ -147,12 +187,12 @@ namespace GameServer
         private JsonObject customers__bringBackTruck(JsonObject data)
         {
             JsonObject truck = Find("trucks", "truckID", Int(data["truckID"]));
-            if (truck == null || Int(truck["return"]) <= 0 || SkipPrice(Int(truck["return"])) > Int(Player["coins"]))
+            if (truck == null || Left(truck["return"]) <= 0 || SkipPrice(Left(truck["return"])) > Int(Player["coins"]))
             {
                 return null;
             }
-            Add(Player, "coins", -SkipPrice(Int(truck["return"])));
-            truck["return"] = 0;
+            Add(Player, "coins", -SkipPrice(Left(truck["return"])));
+            truck["return"] = Now;
             return Repeating(customers__getTrucks(data));
         }
 
@@ -194,7 +234,7 @@ namespace GameServer
         private JsonObject customers__skipSpecialCustomerCooldownPrice(JsonObject data)
         {
             JsonNode customer = Farm["specialCustomer"];
-            return customer == null || Int(customer["start"]) <= 0 ? null : new JsonObject { ["skipPrice"] = SkipPrice(Int(customer["start"])) };
+            return customer == null || Left(customer["start"]) <= 0 ? null : new JsonObject { ["skipPrice"] = SkipPrice(Left(customer["start"])) };
         }
 
         /// <summary>The waiting wholesale customer comes at once for coins.</summary>
@@ -206,22 +246,17 @@ namespace GameServer
                 return null;
             }
             Add(Player, "coins", -Int(price["skipPrice"]));
-            Farm["specialCustomer"]["start"] = 0;
+            Farm["specialCustomer"]["start"] = Now;
             return Repeating(customers__getSpecialCustomer(data));
         }
 
-        /// <summary>The first waiting wholesale customer comes next; none: no wholesale customer.</summary>
+        /// <summary>The wholesale customer goes to the end of the waiting ones; the first waiting one comes next.</summary>
         private void NextSpecialCustomer()
         {
-            JsonNode next = Pop("newSpecialCustomers");
-            if (next == null)
-            {
-                Farm.Remove("specialCustomer");
-            }
-            else
-            {
-                Farm["specialCustomer"] = next;
-            }
+            JsonObject customer = (JsonObject)Farm["specialCustomer"];
+            Farm.Remove("specialCustomer");
+            Requeue("newSpecialCustomers", customer);
+            Farm["specialCustomer"] = Next("newSpecialCustomers");
         }
 
         #endregion

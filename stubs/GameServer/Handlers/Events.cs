@@ -8,7 +8,7 @@ namespace GameServer
     {
         private const int HighscorePageSize = 10;
 
-        /// <summary>The events whose rewards were not yet received, each with its seconds left (as the farm holds them).</summary>
+        /// <summary>The events whose rewards were not yet received, each with its seconds left.</summary>
         private JsonObject event__getRunningEventsInformation(JsonObject data)
         {
             JsonArray events = new JsonArray();
@@ -18,7 +18,7 @@ namespace GameServer
                 {
                     continue;
                 }
-                events.Add(Pick((JsonObject)entry, "type", "eventID", "name", "end", "user", "eventdata", "rewards"));
+                events.Add(SetTimers(Pick((JsonObject)entry, "type", "eventID", "name", "end", "user", "eventdata", "rewards"), Left, "end"));
             }
             return new JsonObject { ["events"] = events };
         }
@@ -41,7 +41,8 @@ namespace GameServer
 
         /// <summary>
         /// Hands out the rewards not yet received: a collect event's milestones reached (money and
-        /// coins at once, structures and items as gifts), a gift event's structure as a gift.
+        /// coins at once, structures and items as gifts), a gift event's structure as a gift. The
+        /// answer carries the gifts and the new totals.
         /// </summary>
         private JsonObject event__receiveRewards(JsonObject data)
         {
@@ -77,7 +78,7 @@ namespace GameServer
             }
             JsonObject answer = user__checkGifts(data);
             answer["eventID"] = Int(entry["eventID"]);
-            return answer;
+            return Repeating(answer);
         }
 
         private static JsonNode FindValue(JsonArray array, int value)

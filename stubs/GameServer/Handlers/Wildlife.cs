@@ -1,6 +1,7 @@
 // Stand-in for the game's server: pets and wildlife quests (PROTOCOL.md section 13). "wildlife" is
 // the quest on the farm now; "wildlifeQuests" lists the quests to come, the first of them being
-// the one on the farm until it starts ("wildlifeQuest" then holds its data).
+// the one on the farm until it starts ("wildlifeQuest" then holds its data, and it goes round to
+// the end of the list).
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -11,7 +12,10 @@ namespace GameServer
 
         private JsonObject wildlife__petStatus(JsonObject data)
         {
-            return Repeating(Pick(Farm, "dogs", "cats"));
+            JsonObject answer = Pick(Farm, "dogs", "cats");
+            SetTimers(answer["dogs"], Left, "sleep");
+            SetTimers(answer["cats"], Left, "sleep");
+            return Repeating(answer);
         }
 
         private JsonObject wildlife__wakeUpKitten(JsonObject data)
@@ -32,8 +36,8 @@ namespace GameServer
             {
                 return null;
             }
-            pet["sleep"] = Int(Config[kind + "MoneyInterval"]);
-            return new JsonObject { [kind] = pet.DeepClone() };
+            pet["sleep"] = At(Config[kind + "MoneyInterval"]);
+            return new JsonObject { [kind] = SetTimers(pet.DeepClone(), Left, "sleep") };
         }
 
         /// <summary>Names a pet anew for the rename cost in coins.</summary>
@@ -151,8 +155,8 @@ namespace GameServer
                 Pay(answer, cost);
             }
             Add(quest, "feed_amounts", -1);
-            quest["next_feeding"] = Int(quest["interval"]);
-            quest["next_feeding_fail"] = Int(quest["interval"]) + Int(quest["window"]);
+            quest["next_feeding"] = At(quest["interval"]);
+            quest["next_feeding_fail"] = At(quest["interval"]) + Int(quest["window"]);
             return Repeating(With(answer, "wildlife__getQuest"));
         }
 
@@ -168,17 +172,26 @@ namespace GameServer
             return Repeating(NextWildlife(new JsonObject()));
         }
 
-        /// <summary>The deer leaves unfed or hungry; the next quest comes.</summary>
+        /// <summary>The deer leaves unfed or hungry, or abandoned before its start (its data goes to the end of the quests to come); the next quest comes.</summary>
         private JsonObject wildlife__abortDeerQuest(JsonObject data)
         {
-            return RunningWildlife("deer") == null ? null : NextWildlife(new JsonObject());
+            JsonNode wildlife = Farm["wildlife"];
+            if (wildlife == null || (string)wildlife["type"] != "deer")
+            {
+                return null;
+            }
+            if (Int(wildlife["running"]) != 1)
+            {
+                ((JsonArray)Farm["wildlifeQuests"]).Add(Pop("wildlifeQuests"));
+            }
+            return NextWildlife(new JsonObject());
         }
 
         #endregion
 
         /// <summary>
-        /// Starts the quest on the farm if it is of that kind and not running: its data leaves the
-        /// list of quests to come; a deer is hungry at once and leaves if not fed within its window.
+        /// Starts the quest on the farm if it is of that kind and not running: its data goes to the end
+        /// of the quests to come, to come again; a deer is hungry at once and leaves if not fed within its window.
         /// </summary>
         private JsonObject StartWildlife(string kind)
         {
@@ -187,16 +200,18 @@ namespace GameServer
             {
                 return null;
             }
-            JsonObject quest = (JsonObject)Pop("wildlifeQuests")["quest"].DeepClone();
+            JsonNode started = Pop("wildlifeQuests");
+            ((JsonArray)Farm["wildlifeQuests"]).Add(started);
+            JsonObject quest = (JsonObject)started["quest"].DeepClone();
             if (kind == "deer")
             {
-                quest["next_feeding"] = 0;
-                quest["next_feeding_fail"] = Int(quest["window"]);
+                quest["next_feeding"] = Now;
+                quest["next_feeding_fail"] = At(quest["window"]);
             }
-            wildlife["start"] = 0;
+            wildlife["start"] = Now;
             wildlife["running"] = 1;
             Farm["wildlifeQuest"] = quest;
-            return Pick(Farm, "wildlifeQuest");
+            return new JsonObject { ["wildlifeQuest"] = SetTimers(quest.DeepClone(), Left, "next_feeding", "next_feeding_fail") };
         }
 
         /// <summary>The data of the running quest of that kind; null if none.</summary>
@@ -214,7 +229,7 @@ namespace GameServer
             JsonArray next = (JsonArray)Farm["wildlifeQuests"];
             if (next.Count > 0)
             {
-                Farm["wildlife"] = new JsonObject { ["type"] = (string)next[0]["type"], ["start"] = Int(next[0]["delay"]), ["running"] = 0 };
+                Farm["wildlife"] = new JsonObject { ["type"] = (string)next[0]["type"], ["start"] = At(next[0]["delay"]), ["running"] = 0 };
             }
             return With(answer, "wildlife__getQuest");
         }
