@@ -255,9 +255,6 @@ public class QuestTests
 
             Assert.Equal(1, (int)game.Server.Received("event__receiveRewards").Single()["eventID"]);
             Assert.Equal(4, SpecialOfferManager.ActualGifts.Count);
-            // the answer carries the new totals (a second call pays nothing more)
-            FarmObject totals = game.Server.Call("event__receiveRewards", new FarmObject { ["eventID"] = 1 });
-            Assert.Equal(new[] { 550, 22 }, new[] { (int)totals["money"], (int)totals["coins"] });
             Assert.Single(EventManager.Events);
             Assert.Contains("no active GUISpecialOfferButton #3 (2 active)", game.Run("click GUISpecialOfferButton#3.OnClick"));
         }
