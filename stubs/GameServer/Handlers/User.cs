@@ -263,6 +263,11 @@ namespace GameServer
             JsonObject type = Find((JsonArray)Config["buildings"], "typeID", typeID);
             JsonObject structure = new JsonObject { ["uniqueID"] = Int(Farm["nextUniqueID"]), ["x"] = 0, ["y"] = 0, ["sizeX"] = Int(type["sizeX"]), ["sizeY"] = Int(type["sizeY"]),
                 ["rotation"] = 0, ["name"] = (string)type["name"], ["level"] = 1, ["type_id"] = typeID, ["productions"] = new JsonArray(), ["animals"] = new JsonArray(), ["unplaced"] = true };
+            if (type["cycles"] != null)
+            {
+                // A tree comes with its crops.
+                structure["cycles"] = Int(type["cycles"]);
+            }
             Add(Farm, "nextUniqueID", 1);
             ((JsonArray)Farm["structures"]).Add(structure);
             return structure;
