@@ -134,7 +134,7 @@ namespace GameServer
         #region trucks
 
         /// <summary>The farm's own truck, or a leased one while its lease runs.</summary>
-        private static bool Leased(JsonNode truck)
+        private static bool MayDrive(JsonNode truck)
         {
             return Int(truck["truckID"]) == 1 || Left(truck["rental"]) > 0;
         }
@@ -142,7 +142,7 @@ namespace GameServer
         /// <summary>A truck at home that may drive.</summary>
         private static bool Ready(JsonNode truck)
         {
-            return Left(truck["return"]) == 0 && Leased(truck);
+            return Left(truck["return"]) == 0 && MayDrive(truck);
         }
 
         private JsonObject customers__getTruckPrices(JsonObject data)

@@ -133,7 +133,7 @@ namespace GameServer
             {
                 foreach (JsonNode truck in (JsonArray)Farm["trucks"])
                 {
-                    if (Ready(truck) == ready && (Leased(truck) || Left(truck["return"]) > 0 || Int(truck["money"]) > 0))
+                    if (Ready(truck) == ready && (MayDrive(truck) || Left(truck["return"]) > 0 || Int(truck["money"]) > 0))
                     {
                         trucks.Add(SetTimers(truck.DeepClone(), Left, "return", "rental"));
                     }
