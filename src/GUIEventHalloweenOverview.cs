@@ -46,10 +46,9 @@ public class GUIEventHalloweenOverview : GUIBase
 	public void Initialize(EventManager.CollectEvent collectEvent)
 	{
 		// Milestone markers are kept between openings of the same event and destroyed only when
-		// the event changes.
+		// the event changes; the event itself is always the one last given.
 		if (this.collectEvent == null || this.collectEvent.ID != collectEvent.ID)
 		{
-			this.collectEvent = collectEvent;
 			if (this.instantiatedMilestoneElements != null && this.instantiatedMilestoneElements.Count > 0)
 			{
 				this.instantiatedMilestoneElements.ForEach(delegate(GUIEventMilestoneElement obj)
@@ -59,6 +58,7 @@ public class GUIEventHalloweenOverview : GUIBase
 				this.instantiatedMilestoneElements.Clear();
 			}
 		}
+		this.collectEvent = collectEvent;
 		this.Open();
 		this.labelHeader.text = TranslationManager.GetTranslation(EventManager.GetEventTranslationIndex(collectEvent) + "_overview_head");
 		if (collectEvent.TimeRemaining > 0.0)

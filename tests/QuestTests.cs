@@ -243,11 +243,15 @@ public class QuestTests
     {
         using (GameSession game = Farm(farm =>
         {
-            farm["events"][0]["end"] = 2;
+            farm["events"][0]["end"] = 400;
             farm["events"][0]["user"]["amount"] = 30;
         }))
         {
             game.Run("wait 3");
+            game.Run("click GUISpecialOfferButton#2.OnClick");
+            Assert.Contains("event_halloween_overview_btn", game.Run("show"));
+            game.Run("click GUIEventHalloweenOverview.Close");
+            game.Run("wait 400");
             game.Run("click GUISpecialOfferButton#2.OnClick");
             Assert.Contains("event_halloween_finished", game.Run("show"));
             game.Run("click GUIEventHalloweenOverview.OnClickSpend");
