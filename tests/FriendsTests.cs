@@ -90,7 +90,7 @@ public class FriendsTests
             game.Run("click GUIActionBar.OnClickRelations");
             game.Run("click GUIRelations.ShowPlayersInvite");
             game.Run("click GUIRelationsElement#1.OnClickAcceptFriendship");
-            Assert.Contains("window GUIFriendRequestAccepted", game.Run("show"));
+            Assert.Contains("window GUIFriendRequestAccepted | You and Ben are friends now.", game.Run("show"));
             Assert.Equal("friend", (string)Player(game, "Ben")["relation"]);
 
             game.Run("click GUIRelations.ShowPlayersOwnInvite");
@@ -101,7 +101,7 @@ public class FriendsTests
 
             game.Run("click GUIRelations.ShowIgnores");
             game.Run("click GUIRelationsElement#1.OnClickCancelIgnore");
-            Assert.Contains("popup | relations_popup_playerIgnoreRemoved", game.Run("show"));
+            Assert.Contains("popup | You no longer ignore Dora.", game.Run("show"));
             Assert.Equal(5, (int)game.Server.Received("relations__unblockPlayer").Single()["userID"]);
         }
     }
@@ -135,9 +135,9 @@ public class FriendsTests
             game.Run("type GUISearchMenu.InputField Finn");
             game.Run("click GUISearchMenu.SearchPlayer");
             game.Run("click GUISearchMenuItem#1.OnClick");
-            Assert.Contains("popup | popup_ignore_desc | Yes | btn_nein", game.Run("show"));
+            Assert.Contains("popup | Ignore Finn? | Yes | btn_nein", game.Run("show"));
             game.Run("click SearchManager.ClickAddToIgnores");
-            Assert.Contains("popup | relations_popup_playerIgnoreAdded", game.Run("show"));
+            Assert.Contains("popup | You now ignore Finn.", game.Run("show"));
             Assert.Equal("blocked", (string)Player(game, "Finn")["relation"]);
         }
     }
@@ -207,7 +207,7 @@ public class FriendsTests
 
             game.Run("click GUIFriendRewardCardElement#1.OnClick");
             game.Run("click GUIFriendRewardCardElement#2.OnClick");
-            Assert.Contains("popup | popup_friendReward_openForDiamonds", game.Run("show"));
+            Assert.Contains("popup | Turn this card for 2 diamonds? | Yes | No", game.Run("show"));
             int coins = GameManager.Player.Coins;
             game.Run("click FriendRewardManager.TurnCardForDiamonds");
             Assert.Contains("window GUIFriendRewards | 50 | 10 | 50 | 10 | 2", game.Run("show"));
@@ -300,7 +300,7 @@ public class FriendsTests
 
             int money = GameManager.Player.Money;
             game.Run("click GUIMarketplaceFriendFarmSlotElement#1.OnClickBuy");
-            Assert.Contains("popup | marketplace_friendFarm_buyOffer | Yes | No", game.Run("show"));
+            Assert.Contains("popup | Buy 3 for 12 money? | Yes | No", game.Run("show"));
             game.Run("click GUIMarketplaceFriendFarmSlotElement#1.OnConfirm");
 
             Assert.Equal(money - 12, GameManager.Player.Money);

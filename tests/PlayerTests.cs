@@ -133,12 +133,12 @@ public class PlayerTests
             game.Run("click GUIProfileStats.OnClickChangePassword");
             game.Run("type GUIChangePassword.inputPassword abc");
             game.Run("click GUIChangePassword.OnClickSave");
-            Assert.Contains("popup | popup_changePW_charMinimum", game.Run("show"));
+            Assert.Contains("popup | The password needs more than 5 characters.", game.Run("show"));
             Assert.Empty(game.Server.Received("user__registerAccount"));
 
             game.Run("type GUIChangePassword.inputPassword harvest7");
             game.Run("click GUIChangePassword.OnClickSave");
-            Assert.Contains("popup | popup_changePW_success", game.Run("show"));
+            Assert.Contains("popup | Your new password is harvest7.", game.Run("show"));
             Assert.Equal("harvest7", (string)game.Server.Received("user__registerAccount").Single()["password"]);
             Assert.Equal("harvest7", PlayerPrefs.GetString("userpassword"));
 
@@ -200,7 +200,7 @@ public class PlayerTests
             game.Run("wait 3");
             string shown = game.Run("show");
             // 50 money at the factor 1.5
-            Assert.Contains("dailyLoginBonus_reward_diamondInDays | x 50", shown);
+            Assert.Contains("A diamond in 3 days. | x 50", shown);
             Assert.Equal(GameManager.Player.Money, (int)game.Server.Player["money"]);
             Assert.Equal(75, GameManager.Player.Money - 550);
 
@@ -265,7 +265,7 @@ public class PlayerTests
             game.Run("click GUIStorageMenuItem#1.OnClickTrash");
             game.Run("click GUIItemConvert.OnClickDonate");
             game.Run("wait 4");
-            Assert.Contains("window GUILevelupMenu | 50 | 1 | popup_levelup_desc", game.Run("show"));
+            Assert.Contains("window GUILevelupMenu | 50 | 1 | You reached level 10!", game.Run("show"));
             Assert.Equal("mill", LevelupManager.LevelupInfos.Single().Name);
 
             game.Run("click GUILevelupMenu.Close");

@@ -240,7 +240,7 @@ public class ProductionTests
         {
             game.Run("tap silo");
             game.Run("click GUIUpgradeButton.OnClickUpgrade");
-            Assert.Contains("window GUIUpgradeMenu | 2/2 | 100/100 | 5/5 | popup_upgrade | popup_upgradeSilo_desc | +30", game.Run("show"));
+            Assert.Contains("window GUIUpgradeMenu | 2/2 | 100/100 | 5/5 | Upgrade the silo | popup_upgradeSilo_desc | +30", game.Run("show"));
             game.Run("click GUIUpgradeMenu.OnClickUpgrade");
 
             string shown = game.Run("show");

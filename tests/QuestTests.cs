@@ -19,7 +19,7 @@ public class QuestTests
             Assert.Contains("window GUIRingMenu", game.Run("show"));
             game.Run("click GUIRingMenu.OnClickClose");
             game.Run("tap Character_2");
-            Assert.Contains("window GUITaskMenu | task_Produce | task_Produce_desc | 30 | 1 / 1", game.Run("show"));
+            Assert.Contains("window GUITaskMenu | task_Produce | Make 1x bread. | 30 | 1 / 1", game.Run("show"));
             game.Run("click GUITaskMenu.OnClickFinish");
             // the finished task leaves once though its list is handled twice; the next one waits
             Assert.Contains("window GUIActionBar | 2 / 5 | 0 / 0 | 00:04:59", game.Run("show"));
@@ -28,7 +28,7 @@ public class QuestTests
             game.Run("click GUITaskElement#2.OnClickOpen");
             Assert.Contains("window GUISkipTaskCooldown | 1 | 00:04:5", game.Run("show"));
             game.Run("click GUISkipTaskCooldown.OnClickFinish");
-            Assert.Contains("window GUITaskMenu | task_Customer | task_Customer_desc | 2 | 0 / 2", game.Run("show"));
+            Assert.Contains("window GUITaskMenu | task_Customer | Serve 2 customers. | 2 | 0 / 2", game.Run("show"));
             game.Run("click GUITaskMenu.OnClickCancel");
 
             // no task waits any more: the bar shows the one task left
@@ -69,13 +69,13 @@ public class QuestTests
     {
         using (GameSession game = Farm(storyReward: true))
         {
-            Assert.Contains("window GUIStoryQuestCompleted | 1 | 50 | 1 | 10 | popup_storyQuest_desc", game.Run("show"));
+            Assert.Contains("window GUIStoryQuestCompleted | 1 | 50 | 1 | 10 | Quest done: storyQuest_questHead_1!", game.Run("show"));
             game.Run("click GUIStoryQuestCompleted.Close");
             game.Run("click GUIStoryQuestButton.OnClickOpen");
-            Assert.Contains("window GUIStoryQuest | storyQuest_questNumber 1 storyQuest_questHead_1 | storyQuest_questNumber 2 storyQuest_questHead_2 | [643232]storyQuest_questInfo_animal (2 / 3)[-] | 80 | 20 | storyQuest_questHead_2", game.Run("show"));
+            Assert.Contains("window GUIStoryQuest | storyQuest_questNumber 1 storyQuest_questHead_1 | storyQuest_questNumber 2 storyQuest_questHead_2 | [643232]Keep: chicken (2 / 3)[-] | 80 | 20 | storyQuest_questHead_2", game.Run("show"));
             game.Run("click GUIStoryQuestElement#1.OnClickOpen");
 
-            Assert.Contains("[b][67B839]storyQuest_questInfo_crop (5 / 5)[-][/b] | 1 | 50 | 1 | 10 | storyQuest_questHead_1", game.Run("show"));
+            Assert.Contains("[b][67B839]Harvest: wheat (5 / 5)[-][/b] | 1 | 50 | 1 | 10 | storyQuest_questHead_1", game.Run("show"));
             // the claim names the story task (11), the answer its quest (1)
             Assert.Equal(11, (int)game.Server.Received("task__storyClaimReward").Single()["id"]);
             Assert.Equal(1, (int)game.Server.Farm["storytasks"][0]["rewarded"]);
@@ -88,7 +88,7 @@ public class QuestTests
             game.Run("click GUIShopElement#1.OnClickBuy");
             game.Run("click GUIShopInfo.OnClickBuy");
             game.Run("click GUIStoryQuestButton.OnClickOpen");
-            Assert.Contains("window GUIStoryQuestCompleted | 80 | 20 | popup_storyQuest_desc", game.Run("show"));
+            Assert.Contains("window GUIStoryQuestCompleted | 80 | 20 | Quest done: storyQuest_questHead_2!", game.Run("show"));
             Assert.Equal(12, (int)game.Server.Received("task__storyClaimReward").Last()["id"]);
             Assert.Contains("money 600, coins 21", game.Run("show"));
         }
@@ -232,7 +232,7 @@ public class QuestTests
             Assert.Contains("window GUIEventHalloweenOverview | 15 / 100 | 10 | 30 | 3 |", game.Run("show"));
             game.Run("click GUISpecialOfferButton#3.OnClick");
 
-            Assert.Contains("window GUIEventGiftInfo | friendPresent_info_desc", game.Run("show"));
+            Assert.Contains("window GUIEventGiftInfo | Give your friends presents! 06d:23h:59m left.", game.Run("show"));
             Assert.Equal(3, (int)game.Server.Received("event__increasePoints").Single()["amount"]);
             Assert.Equal(2, (int)game.Server.Farm["items"]["45"]);
         }

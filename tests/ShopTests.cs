@@ -160,7 +160,7 @@ public class ShopTests
             game.Run("click GUIActionBar.OnClickBuild");
             game.Run("tap well");
             game.Run("click GUIBuild.OnClickDelete");
-            Assert.Contains("window GUIDeleteBuilding | popup_demolish_head | popup_demolish_desc | popup_demolish_btn | 30", game.Run("show"));
+            Assert.Contains("window GUIDeleteBuilding | popup_demolish_head | Demolish the well? | popup_demolish_btn | 30", game.Run("show"));
 
             game.Run("click GUIDeleteBuilding.OnClickDelete");
             Assert.Contains("money 530", game.Run("show"));

@@ -132,6 +132,7 @@ public class TradeTests
             game.Run("click GUIStorageMenuItem#1.OnClickTrash");
             game.Run("click GUIMarketplaceProductInsert.OnClickInsert");
             game.Run("click GUIMarketplaceSlotElement#1.OnClickActiveSlot");
+            Assert.Contains("window GUIMarketplaceProductRemove | 5/5 | 20 | Take the offer back? The fee of 2 money is not given back.", game.Run("show"));
             game.Run("click GUIMarketplaceProductRemove.OnClickRemove");
             game.Run("click GUIMarketplaceSlotElement#3.OnClickInactiveSlot");
             game.Run("click GUIMarketplaceBuySlot.OnClickBuy");
