@@ -216,11 +216,11 @@ public class PlayerTests
         using (GameSession game = Farm())
         {
             game.Run("click GUIPlayerData.OnClickCoinConvert");
-            game.Run("click GUICoinConvertMenu.IncreaseValue");
-            Assert.Contains("window GUICoinConvertMenu | 2 | 200 | [2]", game.Run("show"));
+            game.Run("type GUICoinConvertMenu.inputPremium 3");
+            Assert.Contains("window GUICoinConvertMenu | 3 | 300 | [3]", game.Run("show"));
             game.Run("click GUICoinConvertMenu.OnClickConvert");
-            Assert.Contains("money 700, coins 18", game.Run("show"));
-            Assert.Equal(2, (int)game.Server.Received("user__exchangeCoins").Single()["amount"]);
+            Assert.Contains("money 800, coins 17", game.Run("show"));
+            Assert.Equal(3, (int)game.Server.Received("user__exchangeCoins").Single()["amount"]);
 
             game.Run("type GUICoinConvertMenu.inputPremium 50");
             game.Run("click GUICoinConvertMenu.OnClickConvert");

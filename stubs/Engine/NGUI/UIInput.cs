@@ -1,6 +1,7 @@
 // Stand-in for NGUI's UIInput: a text field. Typing goes through Insert (each character checked by
-// onValidate, or else by the validation setting, and cut at characterLimit); Return while selected,
-// or Submit, runs onSubmit. A changed value runs onChange and shows on the label.
+// onValidate, or else by the validation setting, and cut at characterLimit); taking the focus selects
+// the text, which the typing then replaces. Return while selected, or Submit, runs onSubmit. A
+// changed value runs onChange and shows on the label.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -38,6 +39,7 @@ public class UIInput : MonoBehaviour
     public List<EventDelegate> onChange = new List<EventDelegate>();
     public List<EventDelegate> onSubmit = new List<EventDelegate>();
     private string text = string.Empty;
+    private bool textSelected;
 
     public string value
     {
@@ -64,6 +66,7 @@ public class UIInput : MonoBehaviour
             if (value)
             {
                 selection = this;
+                textSelected = true;
             }
             else if (selection == this)
             {
@@ -73,11 +76,13 @@ public class UIInput : MonoBehaviour
     }
 
     /// <summary>
-    /// Types the text at the end of the value, as the keyboard does, character by character.
+    /// Types the text over the selected text, or else at the end of the value, as the keyboard does,
+    /// character by character.
     /// </summary>
     public void Insert(string typed)
     {
-        string result = text;
+        string result = textSelected ? string.Empty : text;
+        textSelected = false;
         foreach (char c in typed)
         {
             if (characterLimit > 0 && result.Length >= characterLimit)
