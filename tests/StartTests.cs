@@ -92,6 +92,10 @@ public class StartTests
             Assert.DoesNotContain("GUITutorial", game.Run("show"));
             Assert.Equal(10, game.Server.Received("user__incTutorial").Count);
             Assert.Equal(0, (int)game.Server.Player["tutorial"]);
+            // Taps reach the field again.
+            game.Run("click GUIRingMenu.OnClickClose");
+            game.Run("tap field");
+            Assert.Contains("window GUIRingMenu | 8 |", game.Run("show"));
         }
     }
 
