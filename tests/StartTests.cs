@@ -156,7 +156,6 @@ public class StartTests
             game.Restart("DeveloperStart");
             Assert.Contains("| DevServer | Client: 1.3.3 Server: 0.39.0 | [ssid-1]", game.Run("show"));
             game.Run("type GUIDeveloperStart.popupListServer LiveServer");
-            game.Run("click GUIDeveloperStart.OnServerChange");
             Assert.Contains("| LiveServer | Live Server may not be supported in this client version.", game.Run("show"));
 
             game.Run("type GUIDeveloperStart.inputSSID ssid-7");

@@ -236,10 +236,24 @@ public class UIScrollBar : UIProgressBar
 
 public class UIPopupList : MonoBehaviour
 {
+    public List<EventDelegate> onChange = new List<EventDelegate>();
+    private string entry;
+
     /// <summary>
-    /// The chosen entry.
+    /// The chosen entry; a change runs onChange.
     /// </summary>
-    public string value;
+    public string value
+    {
+        get { return entry; }
+        set
+        {
+            if (entry != value)
+            {
+                entry = value;
+                EventDelegate.Execute(onChange);
+            }
+        }
+    }
 }
 
 public class UIDragDropItem : MonoBehaviour
