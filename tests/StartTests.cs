@@ -92,6 +92,10 @@ public class StartTests
             Assert.DoesNotContain("GUITutorial", game.Run("show"));
             Assert.Equal(10, game.Server.Received("user__incTutorial").Count);
             Assert.Equal(0, (int)game.Server.Player["tutorial"]);
+            // Taps reach the field again.
+            game.Run("click GUIRingMenu.OnClickClose");
+            game.Run("tap field");
+            Assert.Contains("window GUIRingMenu | 8 |", game.Run("show"));
         }
     }
 
@@ -152,7 +156,6 @@ public class StartTests
             game.Restart("DeveloperStart");
             Assert.Contains("| DevServer | Client: 1.3.3 Server: 0.39.0 | [ssid-1]", game.Run("show"));
             game.Run("type GUIDeveloperStart.popupListServer LiveServer");
-            game.Run("click GUIDeveloperStart.OnServerChange");
             Assert.Contains("| LiveServer | Live Server may not be supported in this client version.", game.Run("show"));
 
             game.Run("type GUIDeveloperStart.inputSSID ssid-7");
