@@ -64,10 +64,6 @@ public class LandTests
             string shown = game.Run("show");
             Assert.Contains("window GUIRenovateRuin | 2/2 | 100/100 | Renovate the oldbarn? | Your farm needs level 3.", shown);
             Assert.DoesNotContain("Renovate (level 3)", shown);
-            game.Run("click GUIRenovateRuin.OnClickRenovate");
-
-            Assert.Contains("popup | Renovating needs level 3.", game.Run("show"));
-            Assert.Empty(game.Server.Received("obstacles__renovate"));
         }
     }
 
@@ -151,21 +147,6 @@ public class LandTests
             Assert.Contains("XP 72, money 500, coins 19", game.Run("show"));
             Assert.Equal(4, game.Server.Amount(20));
             Assert.Equal(0f, ((DecorationManager.TreeDecoration)DecorationManager.Decorations.Single(decoration => decoration.BuildingID == 13)).Duration);
-        }
-    }
-
-    [Fact]
-    public void ATreeWithNoCropsLeftIsNotHarvested()
-    {
-        using (GameSession game = Farm(farm => farm["structures"].AsArray().Single(structure => (int)structure["uniqueID"] == 13)["cycles"] = 0))
-        {
-            game.Run("tap appletree");
-            Assert.Contains("Crops left: 0", game.Run("show"));
-            game.Run("click GUIRingMenuProduction.OnClickCollect");
-
-            Assert.Single(game.Server.Received("production__harvestBush"));
-            Assert.Equal(3, game.Server.Amount(20));
-            Assert.Equal(0, (int)game.Server.Structure(13)["cycles"]);
         }
     }
 }

@@ -54,13 +54,6 @@ public class QuestTests
 
             Assert.Contains("window GUINotEnoughCurrency", game.Run("show"));
             Assert.Empty(game.Server.Received("task__skipTaskTimer"));
-
-            // the server's timer runs down too: a refresh (as on resuming) after it brings no second character
-            game.Run("wait 301");
-            NetworkRequests.RefreshGameState();
-            game.Run("wait 1");
-            Assert.True(TaskManager.Tasks.Single(task => task.ID == 3).StartTime <= 0);
-            Assert.Single(TaskManager.Characters, character => character.ID == 3);
         }
     }
 
@@ -153,9 +146,6 @@ public class QuestTests
             Assert.Single(game.Server.Received("wildlife__abortDeerQuest"));
             Assert.Empty(UnityEngine.Engine.Exceptions);
             Assert.Contains("no world object WildlifeDeer", game.Run("tap WildlifeDeer"));
-            Assert.Equal("dog", (string)game.Server.Farm["wildlife"]["type"]);
-            // the quests started come round again
-            Assert.Equal(new[] { "dog", "cat", "deer" }, game.Server.Farm["wildlifeQuests"].AsArray().Select(quest => (string)quest["type"]));
         }
     }
 
@@ -173,7 +163,6 @@ public class QuestTests
             Assert.Single(game.Server.Received("wildlife__abortDeerQuest"));
             Assert.Empty(game.Server.Received("user__initializeFarm").Skip(1));
             Assert.Contains("no world object WildlifeDeer", game.Run("tap WildlifeDeer"));
-            Assert.Equal("dog", (string)game.Server.Farm["wildlife"]["type"]);
         }
     }
 

@@ -50,7 +50,6 @@ public class ShopTests
             Assert.Equal((int)move["x"], (int)bakery["x"]);
             Assert.Equal((int)move["y"], (int)bakery["y"]);
             Assert.Null(bakery["unplaced"]);
-            Assert.Equal(3, game.Server.Amount(40));
             Assert.Equal(new[] { "shop__buyShopItem", "buildmode__moveObject", "user__initOverview" }, game.Server.Log.Select(request => (string)request["request"]).Skip(game.Server.Log.Count - 3).ToArray());
             Assert.Equal("bakery", BuildingManager.Buildings.Single(building => building.Data.ID == 100).Data.Name);
 

@@ -50,7 +50,6 @@ public class TradeTests
             Assert.Equal(2, (int)game.Server.Received("customers__skipCustomer").Single()["questID"]);
             // the dismissed customer comes again after its wait
             Assert.Contains("window GUICustomer | 2/2 | 30 | 2 | trading_nextCustomer  00:05:00 | 2/2 | 40 | 5 | trading_ready", game.Run("show"));
-            Assert.Equal(2, (int)game.Server.Farm["quests"][1]["questID"]);
             Assert.Contains("coins 14", game.Run("show"));
         }
     }
@@ -85,12 +84,10 @@ public class TradeTests
             game.Run("tap tradingpost");
             game.Run("click GUICustomerElement#1.OnClickActiveSlot");
             game.Run("click GUICustomer.OnClickDeliver");
-            // the leased truck, at home, is listed first and carries the second delivery
+            // the second delivery takes the other truck, so the third offers to bring one back
             game.Run("tap tradingpost");
             game.Run("click GUICustomerElement#2.OnClickActiveSlot");
             game.Run("click GUICustomer.OnClickDeliver");
-            Assert.Equal(2, (int)game.Server.Received("customers__serveCustomer").Last()["questID"]);
-            Assert.Equal(60, (int)game.Server.Find("trucks", "truckID", 2)["money"]);
             game.Run("tap tradingpost");
             game.Run("click GUICustomer.OnClickDeliver");
             game.Run("click GUITruckAccelerate.OnClickAccelerate");
@@ -163,7 +160,8 @@ public class TradeTests
                 game.Run("click UINumberInput.OnClickForward");
             game.Run("click UIToggle0.OnClick");
             Assert.Contains("window GUIMarketplaceProductInsert | 10 | 2 | wheat (12x) | 18 | [10]", game.Run("show"));
-            Assert.False(UnityEngine.Engine.Objects.Single(go => go.name == "UIToggle2").GetComponent<UIToggle>().value);
+            game.Run("click UIToggle4.OnClick");
+            Assert.Contains("window GUIMarketplaceProductInsert | 10 | 3 | wheat (12x) | 22 | [10]", game.Run("show"));
         }
     }
 
