@@ -37,6 +37,19 @@ public class QuestTests
             Assert.Equal(new[] { "task__finishTask 2", "task__getTaskTimerCost 3", "task__skipTaskTimer 3", "task__skipTask 3" },
                 game.Server.Log.Where(r => ((string)r["request"]).StartsWith("task__") && r["data"]["taskID"] != null).Select(r => r["request"] + " " + r["data"]["taskID"]).ToArray());
             Assert.Single(game.Server.Farm["tasks"].AsArray());
+
+            // harvested wheat counts toward the harvest task, which is finished at its goal
+            game.Run("click BuildingField#1.Action");
+            game.Run("tap 5");
+            game.Run("click GUIRingMenuRecipe#1.OnDragDropRelease spriteDropArea");
+            game.Run("wait 60");
+            game.Run("click GUIRingMenuProduction#1.OnClickCollect");
+            game.Run("click GUIRingMenu.OnClickClose");
+            game.Run("wait 3");
+            Assert.Contains("window GUIActionBar | 5 / 5", game.Run("show"));
+            game.Run("tap Character_1");
+            game.Run("click GUITaskMenu.OnClickFinish");
+            Assert.Contains("XP 82", game.Run("show"));
         }
     }
 
@@ -81,13 +94,12 @@ public class QuestTests
             Assert.Equal(1, (int)game.Server.Farm["storytasks"][0]["rewarded"]);
             Assert.Contains("money 550, coins 21", game.Run("show"));
 
-            // a third chicken bought finishes quest 2, claimed when the quests are opened again
+            // a third chicken bought finishes quest 2, claimed at once
             game.Run("click GUIStoryQuest.OnClickClose");
             game.Run("click GUIActionBar.OnClickShop");
             game.Run("click GUIShop.OnClickAnimals");
             game.Run("click GUIShopElement#1.OnClickBuy");
             game.Run("click GUIShopInfo.OnClickBuy");
-            game.Run("click GUIStoryQuestButton.OnClickOpen");
             Assert.Contains("window GUIStoryQuestCompleted | 80 | 20 | popup_storyQuest_desc", game.Run("show"));
             Assert.Equal(12, (int)game.Server.Received("task__storyClaimReward").Last()["id"]);
             Assert.Contains("money 600, coins 21", game.Run("show"));

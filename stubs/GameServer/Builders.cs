@@ -9,11 +9,21 @@ namespace GameServer
     {
         /// <summary>
         /// The repeating block (2.1): the player's new totals of money, coins and XP with the level
-        /// bounds; after a level-up in this request also the unlocks and the level-up reward, and the achievements reached.
+        /// bounds; after a level-up in this request also the unlocks and the level-up reward, and the achievements reached;
+        /// the tasks if this request changed them, and the story quests it finished.
         /// </summary>
         public JsonObject Repeating(JsonObject answer)
         {
             ReachAchievements(answer);
+            if (Farm["tasks"].ToJsonString() != tasksAtStart)
+            {
+                With(answer, "task__getCurrentTasks");
+            }
+            JsonArray finished = CountStory();
+            if (finished.Count > 0)
+            {
+                answer["storyFinished"] = finished;
+            }
             int level = Int(Player["level"]);
             JsonArray levels = (JsonArray)Config["levels"];
             answer["money"] = Int(Player["money"]);

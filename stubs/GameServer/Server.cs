@@ -37,6 +37,7 @@ namespace GameServer
 
         private HttpListener listener;
         private int levelAtStart;
+        private string tasksAtStart;
         private bool timersStarted;
 
         /// <summary>The farm: farm.json as loaded, changed by the requests.</summary>
@@ -181,6 +182,7 @@ namespace GameServer
             }
             Log.Add(new JsonObject { ["request"] = name, ["data"] = data.DeepClone() });
             levelAtStart = Int(Player["level"]);
+            tasksAtStart = Farm["tasks"].ToJsonString();
             JsonObject answer = data["ssid"] == null || (string)data["ssid"] == (string)Player["ssid"] ? Call(name, data) : null;
             return answer ?? new JsonObject { ["response"] = "error" };
         }

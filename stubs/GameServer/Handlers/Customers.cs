@@ -11,7 +11,7 @@ namespace GameServer
 
         /// <summary>
         /// Serves a customer with the items it wants: they leave the storage and its money goes on a
-        /// truck at home, which drives off; the next waiting customer takes the slot.
+        /// truck at home, which drives off; the next waiting customer takes the slot. It counts toward customer tasks.
         /// </summary>
         private JsonObject customers__serveCustomer(JsonObject data)
         {
@@ -32,6 +32,7 @@ namespace GameServer
             Pay(answer, new JsonObject { ["items"] = quest["task"].DeepClone() });
             Add(truck, "money", Int(quest["money"]));
             truck["return"] = At(Config["truckTravel"]);
+            Progress("customer", 0, 1);
             Replace("quests", quest, "newQuests", true);
             return Repeating(With(answer, "customers__getTrucks", "customers__getQuests"));
         }

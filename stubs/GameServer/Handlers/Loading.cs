@@ -174,12 +174,20 @@ namespace GameServer
             return new JsonObject { ["gifts"] = gifts };
         }
 
-        /// <summary>
-        /// The story quests, each element's "have" counted from the farm (buildings or animals of its
-        /// type, items held); a quest is finished once every element has what it needs.
-        /// </summary>
+        /// <summary>The story quests, their elements counted from the farm.</summary>
         private JsonObject task__storyOverview(JsonObject data)
         {
+            CountStory();
+            return Pick(Farm, "storytasks", "taskDetails");
+        }
+
+        /// <summary>
+        /// Counts each story quest element's "have" from the farm (buildings or animals of its type, items held);
+        /// a quest is finished once every element has what it needs. Returns the ids of the quests this count finished.
+        /// </summary>
+        private JsonArray CountStory()
+        {
+            JsonArray finishedNow = new JsonArray();
             foreach (JsonNode quest in (JsonArray)Farm["storytasks"])
             {
                 bool finished = true;
@@ -192,9 +200,13 @@ namespace GameServer
                         finished &= Int(quest[element + "have"]) >= Int(quest[element + "need"]);
                     }
                 }
+                if (finished && Int(quest["finished"]) == 0)
+                {
+                    finishedNow.Add(Int(quest["id"]));
+                }
                 quest["finished"] = finished || Int(quest["rewarded"]) == 1 ? 1 : 0;
             }
-            return Pick(Farm, "storytasks", "taskDetails");
+            return finishedNow;
         }
 
         private JsonObject wildlife__getQuest(JsonObject data)

@@ -191,7 +191,7 @@ namespace GameServer
 
         /// <summary>
         /// Takes a structure's production (none named: those whose time is up) into the storage:
-        /// the recipe's amount of the item, and the item's XP.
+        /// the recipe's amount of the item, and the item's XP; the amount counts toward harvest (a field's) or produce tasks.
         /// </summary>
         private bool Collect(int uniqueID, JsonNode productionID)
         {
@@ -208,6 +208,7 @@ namespace GameServer
                     productions.Remove(production);
                     ChangeItems(new JsonObject(), new JsonArray(ItemEntry(Int(recipe["itemID"]), Int(recipe["amount"]))));
                     AddPoints(Int(Find((JsonArray)Config["items"], "id", Int(recipe["itemID"]))["harvest_xp"]));
+                    Progress(Kind(Structure(uniqueID)) == "field" ? "harvest" : "produce", Int(recipe["itemID"]), Int(recipe["amount"]));
                 }
             }
             return true;
@@ -293,7 +294,10 @@ namespace GameServer
 
         #region trees
 
-        /// <summary>Picks a tree with crops left: its fruit (the item grown on its type) and XP, unless the silo is full; then its cooldown, one crop fewer.</summary>
+        /// <summary>
+        /// Picks a tree with crops left: its fruit (the item grown on its type) and XP, unless the silo is full; then
+        /// its cooldown, one crop fewer. The fruit counts toward harvest tasks.
+        /// </summary>
         private JsonObject production__harvestBush(JsonObject data)
         {
             JsonObject tree = Structure(Int(data["uniqueID"]));
@@ -310,6 +314,7 @@ namespace GameServer
             }
             ChangeItems(answer, new JsonArray(ItemEntry(Int(fruit["id"]), Int(fruit["amount"]))));
             AddPoints(Int(fruit["harvest_xp"]));
+            Progress("harvest", Int(fruit["id"]), Int(fruit["amount"]));
             answer["cooldown"] = (double)Int(fruit["duration"]);
             tree["start"] = Now;
             tree["ready"] = Now + Int(fruit["duration"]);

@@ -23,6 +23,18 @@ namespace GameServer
             return Repeating(With(answer, "task__getCurrentTasks"));
         }
 
+        /// <summary>Counts an amount done toward the running tasks of that kind and specific (an item; 0: customers), up to their goal.</summary>
+        private void Progress(string kind, int specific, int amount)
+        {
+            foreach (JsonNode task in (JsonArray)Farm["tasks"])
+            {
+                if ((string)task["textType"] == kind && Int(task["specific"]) == specific && Left(task["start"]) == 0)
+                {
+                    task["current"] = System.Math.Min(Int(task["goal"]), Int(task["current"]) + amount);
+                }
+            }
+        }
+
         private JsonObject task__getTaskTimerCost(JsonObject data)
         {
             JsonObject task = Find("tasks", "task_id", Int(data["taskID"]));
