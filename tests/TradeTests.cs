@@ -29,6 +29,18 @@ public class TradeTests
 
             Assert.Single(game.Server.Received("customers__getTruckMoney"));
             Assert.Contains("money 530", game.Run("show"));
+
+            // the bought slots take the waiting customers, the served one last; its wait is skipped for its price
+            game.Run("tap tradingpost");
+            game.Run("click GUICustomerElement#3.OnClickEmptySlot");
+            game.Run("click GUIAddQuestSlot.OnClickBuy");
+            game.Run("click GUICustomerElement#4.OnClickEmptySlot");
+            game.Run("click GUIAddQuestSlot.OnClickBuy");
+            game.Run("click GUICustomerElement#4.OnClickInactiveSlot");
+            Assert.Contains("window GUISkipCustomerCooldown | 1", game.Run("show"));
+            game.Run("click GUISkipCustomerCooldown.OnClickAddQuestSlot");
+            Assert.Matches(@"\| 2 \| trading_nextCustomer  00:04:5\d \| 2/2 \| 30 \|", game.Run("show"));
+            Assert.Contains("coins 9", game.Run("show"));
         }
     }
 
@@ -48,9 +60,8 @@ public class TradeTests
             game.Run("click GUIDeleteQuest.OnClickDelete");
 
             Assert.Equal(2, (int)game.Server.Received("customers__skipCustomer").Single()["questID"]);
-            // the dismissed customer comes again after its wait
+            // the next waiting customer takes the dismissed one's slot after its wait
             Assert.Contains("window GUICustomer | 2/2 | 30 | 2 | trading_nextCustomer  00:05:00 | 2/2 | 40 | 5 | trading_ready", game.Run("show"));
-            Assert.Equal(2, (int)game.Server.Farm["quests"][1]["questID"]);
             Assert.Contains("coins 14", game.Run("show"));
         }
     }
