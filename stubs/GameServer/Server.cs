@@ -198,7 +198,7 @@ namespace GameServer
             SetTimers(Farm["tasks"], At, "start");
             SetTimers(Farm["quests"], At, "start");
             SetTimers(Farm["trucks"], At, "return", "rental");
-            SetTimers(Farm["specialCustomer"], At, "start");
+            SetTimers(Farm["specialCustomer"], At, "start", "end");
             SetTimers(Farm["wildlife"], At, "start");
             SetTimers(Farm["wildlifeQuest"], At, "next_feeding", "next_feeding_fail");
             SetTimers(Farm["dogs"], At, "sleep");

@@ -94,10 +94,10 @@ namespace GameServer
             }
         }
 
-        /// <summary>Takes the first entry waiting in a pool list; its start (seconds from its coming) becomes an absolute time. Null if none waits.</summary>
+        /// <summary>Takes the first entry waiting in a pool list; its start and end (seconds from its coming) become absolute times. Null if none waits.</summary>
         private JsonNode Next(string pool)
         {
-            return SetTimers(Pop(pool), At, "start");
+            return SetTimers(Pop(pool), At, "start", "end");
         }
 
         /// <summary>Puts a used entry at the end of a pool list, its start the wait of the first one waiting there (none: the config's customerCooldown).</summary>
@@ -251,12 +251,14 @@ namespace GameServer
             return Repeating(customers__getSpecialCustomer(data));
         }
 
-        /// <summary>The wholesale customer goes to the end of the waiting ones; the first waiting one comes next.</summary>
+        /// <summary>The wholesale customer goes to the end of the waiting ones, to stay as long again; the first waiting one comes next.</summary>
         private void NextSpecialCustomer()
         {
             JsonObject customer = (JsonObject)Farm["specialCustomer"];
             Farm.Remove("specialCustomer");
+            int stay = Int(customer["end"]) - Int(customer["start"]);
             Requeue("newSpecialCustomers", customer);
+            customer["end"] = Int(customer["start"]) + stay;
             Farm["specialCustomer"] = Next("newSpecialCustomers");
         }
 

@@ -149,10 +149,15 @@ namespace GameServer
             return answer;
         }
 
+        /// <summary>The wholesale customer; one whose end has passed has left, and the next one comes.</summary>
         private JsonObject customers__getSpecialCustomer(JsonObject data)
         {
+            if (Farm["specialCustomer"] != null && Left(Farm["specialCustomer"]["end"]) == 0)
+            {
+                NextSpecialCustomer();
+            }
             JsonObject answer = Pick(Farm, "specialCustomer");
-            SetTimers(answer["specialCustomer"], Left, "start");
+            SetTimers(answer["specialCustomer"], Left, "start", "end");
             return answer;
         }
 
