@@ -295,18 +295,22 @@ namespace GameServer
         #region trees
 
         /// <summary>
-        /// Picks a tree with crops left: its fruit (the item grown on its type) and XP, unless the silo is full; then
-        /// its cooldown, one crop fewer. The fruit counts toward harvest tasks.
+        /// Picks a tree with crops left (an empty one: nothing): its fruit (the item grown on its type) and XP, unless
+        /// the silo is full; then its cooldown, one crop fewer. The fruit counts toward harvest tasks.
         /// </summary>
         private JsonObject production__harvestBush(JsonObject data)
         {
             JsonObject tree = Structure(Int(data["uniqueID"]));
             JsonObject fruit = tree == null || Kind(tree) != "tree" ? null : Find((JsonArray)Config["items"], "structure", Int(tree["type_id"]));
-            if (fruit == null || Int(tree["cycles"] ?? 0) <= 0)
+            if (fruit == null)
             {
                 return null;
             }
             JsonObject answer = new JsonObject { ["uniqueID"] = Int(tree["uniqueID"]) };
+            if (Int(tree["cycles"] ?? 0) <= 0)
+            {
+                return Repeating(answer);
+            }
             if (Stored(true) + Int(fruit["amount"]) > Int(Farm["silo"]["maxAmount"]))
             {
                 answer["warning"] = "silo";
@@ -328,13 +332,17 @@ namespace GameServer
             return tree?["ready"] == null ? null : new JsonObject { ["cost"] = SkipPrice(Left(tree["ready"])), ["uniqueID"] = Int(tree["uniqueID"]) };
         }
 
-        /// <summary>Ends a tree's cooldown for coins.</summary>
+        /// <summary>Ends a tree's cooldown for coins (an empty tree's: nothing).</summary>
         private JsonObject production__skipTreeCooldown(JsonObject data)
         {
             JsonObject tree = Structure(Int(data["uniqueID"]));
             if (tree?["ready"] == null || SkipPrice(Left(tree["ready"])) > Int(Player["coins"]))
             {
                 return null;
+            }
+            if (Int(tree["cycles"] ?? 0) <= 0)
+            {
+                return Repeating(new JsonObject { ["uniqueID"] = Int(tree["uniqueID"]) });
             }
             Add(Player, "coins", -SkipPrice(Left(tree["ready"])));
             tree["ready"] = Now;
