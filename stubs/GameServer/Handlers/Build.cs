@@ -48,12 +48,12 @@ namespace GameServer
             return UpgradeStructure(data, true);
         }
 
-        /// <summary>Raises a structure a level for the upgrade's money and items (or its coins); a storage gets the new capacity.</summary>
+        /// <summary>Raises a structure a level for the upgrade's money, coins and items (or its coins alone); a storage gets the new capacity.</summary>
         private JsonObject UpgradeStructure(JsonObject data, bool forCoins)
         {
             JsonObject structure = Structure(Int(data["id"]));
             JsonObject upgrade = structure == null ? null : Upgrade(structure);
-            if (upgrade == null || (forCoins && Int(upgrade["coins"]) > Int(Player["coins"])))
+            if (upgrade == null || Int(upgrade["coins"]) > Int(Player["coins"]))
             {
                 return null;
             }
@@ -63,7 +63,7 @@ namespace GameServer
                 return new JsonObject { ["response"] = "upgradeFail", ["missing"] = missing, ["uniqueID"] = Int(structure["uniqueID"]), ["coinsCost"] = Int(upgrade["coins"]) };
             }
             JsonObject answer = new JsonObject { ["response"] = "upgradeBuilding", ["uniqueID"] = Int(structure["uniqueID"]) };
-            Pay(answer, forCoins ? new JsonObject { ["money"] = 0, ["coins"] = Int(upgrade["coins"]) } : new JsonObject { ["money"] = Int(upgrade["money"]), ["items"] = upgrade["items"].DeepClone() });
+            Pay(answer, forCoins ? new JsonObject { ["money"] = 0, ["coins"] = Int(upgrade["coins"]) } : upgrade);
             Add(structure, "level", 1);
             answer["upgradeLevel"] = Int(structure["level"]);
             if (upgrade["newCapacity"] != null)
