@@ -41,8 +41,7 @@ namespace GameServer
 
         /// <summary>
         /// Hands out the rewards not yet received: a collect event's milestones reached (money and
-        /// coins at once, structures and items as gifts), a gift event's structure as a gift. The
-        /// answer carries the gifts and the new totals.
+        /// coins at once, structures and items as gifts), a gift event's structure as a gift.
         /// </summary>
         private JsonObject event__receiveRewards(JsonObject data)
         {
@@ -78,7 +77,7 @@ namespace GameServer
             }
             JsonObject answer = user__checkGifts(data);
             answer["eventID"] = Int(entry["eventID"]);
-            return Repeating(answer);
+            return answer;
         }
 
         private static JsonNode FindValue(JsonArray array, int value)
