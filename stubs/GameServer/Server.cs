@@ -37,6 +37,7 @@ namespace GameServer
 
         private HttpListener listener;
         private int levelAtStart;
+        private string tasksAtStart;
         private bool timersStarted;
 
         /// <summary>The farm: farm.json as loaded, changed by the requests.</summary>
@@ -181,6 +182,7 @@ namespace GameServer
             }
             Log.Add(new JsonObject { ["request"] = name, ["data"] = data.DeepClone() });
             levelAtStart = Int(Player["level"]);
+            tasksAtStart = Farm["tasks"].ToJsonString();
             JsonObject answer = data["ssid"] == null || (string)data["ssid"] == (string)Player["ssid"] ? Call(name, data) : null;
             return answer ?? new JsonObject { ["response"] = "error" };
         }
@@ -196,7 +198,7 @@ namespace GameServer
             SetTimers(Farm["tasks"], At, "start");
             SetTimers(Farm["quests"], At, "start");
             SetTimers(Farm["trucks"], At, "return", "rental");
-            SetTimers(Farm["specialCustomer"], At, "start");
+            SetTimers(Farm["specialCustomer"], At, "start", "end");
             SetTimers(Farm["wildlife"], At, "start");
             SetTimers(Farm["wildlifeQuest"], At, "next_feeding", "next_feeding_fail");
             SetTimers(Farm["dogs"], At, "sleep");
