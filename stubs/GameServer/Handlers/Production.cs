@@ -340,12 +340,11 @@ namespace GameServer
             {
                 return null;
             }
-            if (Int(tree["cycles"] ?? 0) <= 0)
+            if (Int(tree["cycles"] ?? 0) > 0)
             {
-                return Repeating(new JsonObject { ["uniqueID"] = Int(tree["uniqueID"]) });
+                Add(Player, "coins", -SkipPrice(Left(tree["ready"])));
+                tree["ready"] = Now;
             }
-            Add(Player, "coins", -SkipPrice(Left(tree["ready"])));
-            tree["ready"] = Now;
             return Repeating(new JsonObject { ["uniqueID"] = Int(tree["uniqueID"]) });
         }
 
