@@ -156,7 +156,7 @@ public class TradeTests
             Assert.Equal("Cheap wheat", (string)game.Server.Received("marketstand__setMessage").Single()["message"]);
             Assert.Equal("amount=1,itemID=1,price=2,slot=2,uniqueID=9", string.Join(",", game.Server.Received("marketstand__insertItem").Single()
                 .Where(entry => entry.Key != "ssid").OrderBy(entry => entry.Key, StringComparer.Ordinal).Select(entry => entry.Key + "=" + entry.Value)));
-            Assert.Contains("money 489, coins 10", game.Run("show"));
+            Assert.Contains("money 489, coins 8", game.Run("show"));
         }
     }
 

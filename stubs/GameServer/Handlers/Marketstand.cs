@@ -86,12 +86,12 @@ namespace GameServer
             return UpgradeSlot(data, true);
         }
 
-        /// <summary>A slot's upgrade to its new size, for its money and items (or its coins); lacking them: upgradeSlotFail.</summary>
+        /// <summary>A slot's upgrade to its new size, for its money, coins and items (or its coins alone); lacking them: upgradeSlotFail.</summary>
         private JsonObject UpgradeSlot(JsonObject data, bool forCoins)
         {
             JsonObject slot = MarketSlot(data);
             JsonObject upgrade = (JsonObject)slot?["upgrade"];
-            if (upgrade == null || (forCoins && Int(upgrade["coins"]) > Int(Player["coins"])))
+            if (upgrade == null || Int(upgrade["coins"]) > Int(Player["coins"]))
             {
                 return null;
             }
@@ -101,7 +101,7 @@ namespace GameServer
                 return new JsonObject { ["response"] = "upgradeSlotFail", ["missing"] = missing, ["uniqueID"] = Int(data["uniqueID"]), ["coinsCost"] = Int(upgrade["coins"]), ["slot"] = Int(slot["slot_id"]) };
             }
             JsonObject answer = new JsonObject();
-            Pay(answer, forCoins ? new JsonObject { ["coins"] = Int(upgrade["coins"]) } : new JsonObject { ["money"] = Int(upgrade["money"]), ["items"] = upgrade["items"]?.DeepClone() });
+            Pay(answer, forCoins ? new JsonObject { ["coins"] = Int(upgrade["coins"]) } : upgrade);
             slot["size"] = Int(upgrade["newSize"]);
             slot.Remove("upgrade");
             return Repeating(MarketInventory(answer, data));
