@@ -8,13 +8,13 @@ namespace GameServer
     {
         private const int HighscorePageSize = 10;
 
-        /// <summary>The events whose rewards were not yet received, each with its seconds left.</summary>
+        /// <summary>The events whose rewards were not yet received, each with its seconds left; a gift event leaves once its end has passed.</summary>
         private JsonObject event__getRunningEventsInformation(JsonObject data)
         {
             JsonArray events = new JsonArray();
             foreach (JsonNode entry in (JsonArray)Farm["events"])
             {
-                if (entry["received"] != null)
+                if (entry["received"] != null || ((string)entry["type"] == "gift" && Left(entry["end"]) == 0))
                 {
                     continue;
                 }
