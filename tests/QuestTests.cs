@@ -75,13 +75,13 @@ public class QuestTests
     {
         using (GameSession game = Farm(storyReward: true))
         {
-            Assert.Contains("window GUIStoryQuestCompleted | 1 | 50 | 1 | 10 | Quest done: storyQuest_questHead_1!", game.Run("show"));
+            Assert.Contains("window GUIStoryQuestCompleted | 1 | 50 | 1 | 10 | Quest done: First fields!", game.Run("show"));
             game.Run("click GUIStoryQuestCompleted.Close");
             game.Run("click GUIStoryQuestButton.OnClickOpen");
-            Assert.Contains("window GUIStoryQuest | storyQuest_questNumber 1 storyQuest_questHead_1 | storyQuest_questNumber 2 storyQuest_questHead_2 | [643232]Keep: chicken (2 / 3)[-] | 80 | 20 | storyQuest_questHead_2", game.Run("show"));
+            Assert.Contains("window GUIStoryQuest | storyQuest_questNumber 1 First fields | storyQuest_questNumber 2 A full coop | [643232]Keep: chicken (2 / 3)[-] | 80 | 20 | A full coop", game.Run("show"));
             game.Run("click GUIStoryQuestElement#1.OnClickOpen");
 
-            Assert.Contains("[b][67B839]Harvest: wheat (5 / 5)[-][/b] | 1 | 50 | 1 | 10 | storyQuest_questHead_1", game.Run("show"));
+            Assert.Contains("[b][67B839]Harvest: wheat (5 / 5)[-][/b] | 1 | 50 | 1 | 10 | First fields", game.Run("show"));
             // the claim names the story task (11), the answer its quest (1)
             Assert.Equal(11, (int)game.Server.Received("task__storyClaimReward").Single()["id"]);
             Assert.Equal(1, (int)game.Server.Farm["storytasks"][0]["rewarded"]);
@@ -93,7 +93,7 @@ public class QuestTests
             game.Run("click GUIShop.OnClickAnimals");
             game.Run("click GUIShopElement#1.OnClickBuy");
             game.Run("click GUIShopInfo.OnClickBuy");
-            Assert.Contains("window GUIStoryQuestCompleted | 80 | 20 | Quest done: storyQuest_questHead_2!", game.Run("show"));
+            Assert.Contains("window GUIStoryQuestCompleted | 80 | 20 | Quest done: A full coop!", game.Run("show"));
             Assert.Equal(12, (int)game.Server.Received("task__storyClaimReward").Last()["id"]);
             Assert.Contains("money 600, coins 21", game.Run("show"));
         }
