@@ -188,7 +188,7 @@ public class GUITaskMenu : GUIBase
                 spriteIcon.spriteName = "Icon_b_" + data.TargetID;
 
                 //jump to building
-                BuildingRuin ruin = (BuildingRuin)BuildingManager.Buildings.Find((Building obj) => { return obj.Data.Type == data.TargetID; });
+                BuildingRuin ruin = (BuildingRuin)BuildingManager.Buildings.Find((Building obj) => { return obj is BuildingRuin && obj.Data.Type == data.TargetID; });
                 if (ruin != null)
                 {
                     jumpToBuildingScript.Initialize(ruin);

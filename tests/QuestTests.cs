@@ -71,6 +71,22 @@ public class QuestTests
     }
 
     [Fact]
+    public void ARenovateTaskOpensWhileABuildingOfItsTargetTypeStands()
+    {
+        using (GameSession game = Farm(farm =>
+        {
+            farm["tasks"][1]["textType"] = "renovate";
+            farm["tasks"][1]["specific"] = 32;
+            farm["structures"].AsArray().Add(new FarmObject { ["uniqueID"] = 40, ["x"] = 8, ["y"] = 4, ["sizeX"] = 3, ["sizeY"] = 3,
+                ["rotation"] = 0, ["name"] = "barn", ["level"] = 1, ["type_id"] = 32, ["productions"] = new System.Text.Json.Nodes.JsonArray() });
+        }))
+        {
+            game.Run("tap Character_2");
+            Assert.Contains("window GUITaskMenu | task_Renovate", game.Run("show"));
+        }
+    }
+
+    [Fact]
     public void AFinishedStoryQuestIsClaimedByItsIDAndShownDone()
     {
         using (GameSession game = Farm(storyReward: true))
