@@ -33,13 +33,14 @@ public class GUITaskElement : MonoBehaviour
 
         Data = task;
         // StartTime above zero means the task is on cooldown: the bar is switched off and a
-        // countdown is shown in its place.
+        // countdown is shown in its place; a ready task shows its bar and no countdown.
         if (Data.StartTime <= 0)
         {
             progressBar.enabled = true;
             progressBar.MaxValue = task.GoalAmount;
             // Progress is capped at the goal so the bar never overfills.
             progressBar.CurrentValue = task.CurrentAmount > task.GoalAmount ? task.GoalAmount : task.CurrentAmount;
+            labelDesc.text = string.Empty;
         }
         else
         {

@@ -71,6 +71,16 @@ public class QuestTests
     }
 
     [Fact]
+    public void ATaskWhoseCooldownRanOutShowsItsBarWithoutTheCountdown()
+    {
+        using (GameSession game = Farm(farm => farm["tasks"][1] = farm["newTasks"][0].DeepClone()))
+        {
+            game.Run("wait 301");
+            Assert.Contains("window GUIActionBar | 2 / 5 | 0 / 2 | 1 | 1", game.Run("show"));
+        }
+    }
+
+    [Fact]
     public void ARenovateTaskOpensWhileABuildingOfItsTargetTypeStands()
     {
         using (GameSession game = Farm(farm =>
