@@ -58,8 +58,9 @@ public class GUIFinishAllVisitsReward : GUIBase
 	
 	public override void Close ()
 	{
-		// Rows are destroyed before base Close; the list itself is never cleared.
+		// Rows are destroyed before base Close and the list cleared, so the next opening starts empty.
 		itemDisplays.ForEach(obj => Destroy(obj.gameObject));
+		itemDisplays.Clear();
 		base.Close ();
 	}
 	
