@@ -27,6 +27,8 @@ public class GUILoading : GUIBase
 
         tweenBackground.ResetToBeginning();
         tweenClouds.ResetToBeginning();
+
+        boxCollider.enabled = true;
     }
 
     public void FinishLoading()
@@ -63,7 +65,7 @@ public class GUILoading : GUIBase
         if (GameManager.ActualVisitedFriendID == null)
             ObjectInfoDisplayManager.UpdateAllDisplays();
 
-        // The collider is disabled here but not re-enabled in Restart.
+        // The collider is disabled here and enabled again in Restart.
         boxCollider.enabled = false;
 
         gameObject.SetActive(false);
