@@ -187,8 +187,9 @@ public class GUIRingMenuProduction : MonoBehaviour {
     /// <param name="production"></param>
     public void Initialize(ProductionManager.Production production) {
         // Set before the state switch runs, so the switch sees the new production when it computes
-        // hasProduction.
+        // hasProduction; a tree left from earlier use of this slot is cleared.
         dataProduction = production;
+        dataTree = null;
 
         Initialize(GUIRingMenuProductionState.Product);
         icon.spriteName = "Icon_" + production.ItemID;
