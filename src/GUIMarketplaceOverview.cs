@@ -63,7 +63,7 @@ public class GUIMarketplaceOverview : GUIBase
 
         if (MarketplaceManager.ActualMarketplace != null && newMessage != MarketplaceManager.ActualMarketplace.Message)
         {
-            MarketplaceManager.SetMarketplaceMessage(inputMessage.value);
+            MarketplaceManager.SetMarketplaceMessage(newMessage);
         }
         Close();
     }
