@@ -32,9 +32,6 @@ public class GUIDeveloperStart : GUIBase
 		// selection to be found.
 		this.popupListLanguage.value = Application.systemLanguage.ToString();
 		this.OnLanguageChange();
-		// OnServerChange appends to labelWarning, so the line below that clears it wipes this
-		// server warning on every start.
-		this.OnServerChange();
 		// A saved SSID takes priority; the device identifier is only the fallback and the reset
 		// value.
 		this.inputSSID.value = PlayerPrefs.GetString("SSID", SystemInfo.deviceUniqueIdentifier);
@@ -51,6 +48,8 @@ public class GUIDeveloperStart : GUIBase
 			this.transformSSID.SetActive(true);
 			this.labelWarning.text = string.Empty;
 		}
+		// OnServerChange appends to labelWarning, so it runs after the lines above that clear it.
+		this.OnServerChange();
 		this.labelVersion.text = string.Concat(new string[]
 		{
 			"Client: ",
