@@ -143,14 +143,14 @@ public class GUIDailyLoginBonus : GUIBase
         {
             // Widgets from ShowSlotScreen are destroyed here, otherwise each reopening would add
             // another set to the machine.
-            this.spriteSlotmachineItems.ForEach(Destroy);
+            this.spriteSlotmachineItems.ForEach(obj => Destroy(obj.gameObject));
             this.spriteSlotmachineItems.Clear();
         }
 
         // destroy all generated widget objects
         if (this.labelSlotmachineMultipliers != null)
         {
-            this.labelSlotmachineMultipliers.ForEach(Destroy);
+            this.labelSlotmachineMultipliers.ForEach(obj => Destroy(obj.gameObject));
             this.labelSlotmachineMultipliers.Clear();
         }
 

@@ -52,6 +52,8 @@ public class GUINews : GUIBase
         // Hidden until the new image loads, so the previous entry's image never shows with this
         // text.
         textureBackground.gameObject.SetActive(false);
+        // An earlier entry's download still running is stopped, so its image never shows here.
+        StopAllCoroutines();
         if (!string.IsNullOrEmpty(newsEntry.ImagePath))
         {
             IEnumerator textureCoroutine = SetTextureCoroutine(NetworkManager.BaseGameURL + newsEntry.ImagePath);
