@@ -268,7 +268,7 @@ public class PopupManager : MonoBehaviour {
 		popup.transform.localPosition = new Vector3(regularPosition.x - (10 * (activePopups.Count-1)), regularPosition.y - (10 * (activePopups.Count-1)), 0f);
 		
 		// Change popup depths
-		var initialDepth = Depth + (activePopups.Count*2);
+		var initialDepth = Depth + (activePopups.Count*3);
 		
 		popup.BackgroundSprite.depth			= initialDepth;
 		popup.Label.depth						= initialDepth+1;
