@@ -2722,7 +2722,8 @@ public static class NetworkCallbacks
 	{
 		var data = response.ToObject();
 		
-		if (data.ContainsKey("itemChanges"))
+		// A toolbox reply's item changes are added by BuyBuildingCallback.
+		if (data.ContainsKey("itemChanges") && data.GetString("response") != "buyToolbox")
 		{
 			AddItems(data.GetArray("itemChanges"));
 		}
