@@ -299,12 +299,12 @@ public class ProductionManager : MonoBehaviour
             return;
         }
 
-        // Only silo capacity is checked, whatever the item's category. The check compares the
-        // recipe's output amount against the remaining silo space.
-        int freeStorage = SiloCapacity - GetItemAmount(true);
+        // The check compares the recipe's output amount against the remaining space of the
+        // storage its item goes to, the silo or the shelter.
+        int freeStorage = (recipe.Item.IsSilo ? SiloCapacity : ShelterCapacity) - GetItemAmount(recipe.Item.IsSilo);
         if (recipe.Item.Amount > freeStorage)
         {
-            ((GUIFullStorage)GameManager.GetGUIElement(typeof(GUIFullStorage))).Initialize(true);
+            ((GUIFullStorage)GameManager.GetGUIElement(typeof(GUIFullStorage))).Initialize(recipe.Item.IsSilo);
             return;
         }
 
@@ -333,17 +333,16 @@ public class ProductionManager : MonoBehaviour
             instance.ChangeProductionStates(building, ProductionType.Collect);
         }
 
-        // The server request depends on the type of the selected building, not the production's
-        // building. With no building selected, no request is sent.
-        if (GameManager.SelectedBuilding is BuildingField)
+        // The server request depends on the type of the production's building.
+        if (building is BuildingField)
         {
             NetworkRequests.HarvestField(production.BuildingID, production.ID);
         }
-        else if (GameManager.SelectedBuilding is BuildingProduction)
+        else if (building is BuildingProduction)
         {
             NetworkRequests.CollectItem(production.BuildingID, production.ID);
         }
-        else if (GameManager.SelectedBuilding is BuildingStable)
+        else if (building is BuildingStable)
         {
             NetworkRequests.CollectAnimal(production.BuildingID, production.ID);
         }

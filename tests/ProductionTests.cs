@@ -234,6 +234,26 @@ public class ProductionTests
     }
 
     [Fact]
+    public void AShelterItemIsCollectedWhileTheSiloIsFull()
+    {
+        using (GameSession game = Farm(farm =>
+        {
+            Recipe(farm, 100)["duration"] = 10;
+            Recipe(farm, 100)["itemID"] = 40;
+            farm["silo"]["maxAmount"] = 21;
+        }))
+        {
+            game.Run("tap bakery");
+            game.Run(string.Format(Drop, 1));
+            game.Run("wait 10");
+            game.Run("click GUIRingMenuProduction#1.OnClickCollect");
+
+            Assert.DoesNotContain("window GUIFullStorage", game.Run("show"));
+            Assert.Equal(4, (int)game.Server.Farm["items"]["40"]);
+        }
+    }
+
+    [Fact]
     public void UpgradingTheSiloRaisesItsCapacityInTheReopenedStock()
     {
         using (GameSession game = Farm())
