@@ -26,9 +26,8 @@ public static class TimeAddon
 
     public static int GetUnixTimeNow()
     {
-        // Unix time is counted from the 1970 UTC epoch, so local Now is compared against a UTC
-        // epoch; the result shifts by the local UTC offset.
-        return ConvertDateTimeToUnix(DateTime.Now);
+        // Unix time is counted from the 1970 UTC epoch, so it is taken from the UTC time.
+        return ConvertDateTimeToUnix(DateTime.UtcNow);
     }
 
     public static float GetSecondsSinceToday()
@@ -112,10 +111,7 @@ public static class TimeAddon
 
     public static string ConvertUnixToDateString(int unixTime, string format)
     {
-        // The date is first rendered with the current culture's ToString, so the parse with this
-        // fixed pattern only succeeds where the culture prints this format; otherwise the raw
-        // ToString text is returned.
-        return ConvertDateString(ConvertUnixToDateTime(unixTime).ToString(), "M/d/yyyy h:mm:ss tt", format);
+        return string.Format("{0:" + format + "}", ConvertUnixToDateTime(unixTime));
     }
 
     public static int? ConvertDateStringToUnix(string dateString, string format)

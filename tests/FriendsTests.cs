@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json.Nodes;
@@ -253,6 +254,27 @@ public class FriendsTests
             game.Run("click GUIMessageMenu.OnClickDeleteMessages");
             Assert.DoesNotContain("Hello", game.Run("show"));
             Assert.Equal(1, (int)game.Server.Received("messages__deleteMultiple").Single()["ids"][0]);
+        }
+    }
+
+    [Fact]
+    public void AGermanDeviceShowsTheMessagesDateDayFirstWhateverItsRegion()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture, language = CultureInfo.CurrentUICulture;
+        CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+        CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
+        try
+        {
+            using (GameSession game = new GameSession())
+            {
+                game.Run("click GUIActionBar.OnClickMessages");
+                Assert.Contains(DateTimeOffset.FromUnixTimeSeconds(1700000000).LocalDateTime.ToString("dd.MM.yyyy HH:mm:ss"), game.Run("show"));
+            }
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+            CultureInfo.CurrentUICulture = language;
         }
     }
 
