@@ -28,6 +28,9 @@ public class CoinConvertManager : MonoBehaviour
 
         GameManager.GetGUIElement(typeof(GUICoinConvertMenu)).Open();
         GameManager.GetGUIElement(typeof(GUIShopInfo)).Close();
+
+        // The reply's rate replaces the one of the config (InitializeCallback).
+        NetworkRequests.GetPremiumExchangeRate();
     }
 
     public static void InitializeCallback(int premium, int money)

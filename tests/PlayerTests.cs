@@ -230,6 +230,18 @@ public class PlayerTests
     }
 
     [Fact]
+    public void TheCoinConverterShowsTheServersRateOfNow()
+    {
+        using (GameSession game = Farm())
+        {
+            game.Server.Config["moneyPerCoin"] = 150;
+            game.Run("click GUIPlayerData.OnClickCoinConvert");
+            game.Run("type GUICoinConvertMenu.inputPremium 3");
+            Assert.Contains("window GUICoinConvertMenu | 3 | 450 | [3]", game.Run("show"));
+        }
+    }
+
+    [Fact]
     public void BuyingDiamondsFailsUnpaidAndTheRefusedReceiptShowsTheFailure()
     {
         using (GameSession game = Farm())
