@@ -57,6 +57,7 @@ public class UIDebug : MonoBehaviour {
         if (!alreadyLoggedError) {
           PlayerPrefs.SetString("lastError", condition + " || " + stackTrace);
           PlayerPrefs.Save();
+          alreadyLoggedError = true;
           GameManager.GoBackToOwnFarm();
         }
       }

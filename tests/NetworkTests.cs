@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 /// <summary>
@@ -49,6 +50,20 @@ public class NetworkTests
             Assert.False(called);
             // the logged error sends the player back to the own farm, which reports it
             Assert.Contains("user__noSuchRequest", (string)game.Server.Received("user__logError")[0]["error"]);
+        }
+    }
+
+    [Fact]
+    public void OfTwoErrorsInOneFrameTheFirstIsReportedAfterTheReload()
+    {
+        using (GameSession game = GameSession.Farm())
+        {
+            UnityEngine.Debug.LogError("first error");
+            UnityEngine.Debug.LogError("second error");
+
+            game.Run("wait 1");
+
+            Assert.StartsWith("first error", (string)game.Server.Received("user__logError").Single()["error"]);
         }
     }
 
