@@ -172,14 +172,15 @@ public class NetworkManager : MonoBehaviour {
     private bool Retry() {
         serverRequestRetries++;
 
-        // Counts from zero, so the third failure in a row gives up; only a successful callback
-        // resets it, so giving up on one request leaves the count above two for the next.
+        // Counts from zero, so the third failure in a row gives up; a successful callback or
+        // giving up resets it, so the next request gets its own retries.
         if (serverRequestRetries <= 2) {
             // Clearing the flag without removing the request makes Update resend the same head
             // entry next frame.
             requestInProgress = false;
             return true;
         } else {
+            serverRequestRetries = 0;
             return false;
         }
     }
