@@ -206,6 +206,11 @@ public class GUIPlayerData : GUIBase {
 		}
 	}
 
+	private void OnDisable() {
+		// Deactivating the bar stops a waiting refresh coroutine, so a later call may start one again.
+		this.isUpdatingSpecialOffersDisplay = false;
+	}
+
 	/// <summary>
 	/// The button shows once there are enough hearts and only animates when hearts are full.
 	/// </summary>
