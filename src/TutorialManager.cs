@@ -361,6 +361,11 @@ public class TutorialManager : MonoBehaviour
 
 	private IEnumerator InstantiateTutorialIndicatorCoroutine(Transform transParent)
 	{
+		// The indices are captured so the indicator is dropped if the tutorial moves on during the
+		// waits.
+		int tutIndex = ActualTutorialStepIndex;
+		int tutSubstateIndex = ActualTutorialSubstateIndex;
+
 		// wait for rearangement of gui objects
 		yield return null;
 		yield return null;
@@ -369,11 +374,6 @@ public class TutorialManager : MonoBehaviour
 		{
 			yield return null;
 		}
-
-		// The indices are captured so the indicator is dropped if the tutorial moves on during the
-		// one-second wait.
-		int tutIndex = ActualTutorialStepIndex;
-		int tutSubstateIndex = ActualTutorialSubstateIndex;
 
 		if (transParent != null && ActualTutorialStep.IndicatorPrefab != null)
 		{
