@@ -19,8 +19,13 @@ public class AudioManager : MonoBehaviour {
         set {
             Instance.ambientAudioSources = value;
             if (Instance.ambientAudioSources.Count > 0) {
-                // Applies the current sound setting to the newly assigned sources; 0 disables them
-                // when sound is off.
+                // Scales the newly assigned sources by the sound volume, then applies the current
+                // sound setting; 0 disables them when sound is off.
+                foreach (AudioSource audioSource in value) {
+                    if (audioSource != null) {
+                        audioSource.volume *= volumeSound;
+                    }
+                }
                 ChangeSoundVolume(soundActive ? volumeSound : 0);
             }
         }
@@ -93,15 +98,16 @@ public class AudioManager : MonoBehaviour {
     #endregion
 
     /// <summary>
-    /// A missing pref defaults to full volume.
+    /// A missing pref defaults to full volume. A volume saved as off starts from full volume as
+    /// the level that switching it on again scales from.
     /// </summary>
     void LoadAudioSettings() {
         //Lautstärke
-        volumeMusic = PlayerPrefs.GetFloat(playerPrefsSaveIndexMusic, 1);
-        volumeSound = PlayerPrefs.GetFloat(playerPrefsSaveIndexSound, 1);
+        volumeMusic = 1;
+        volumeSound = 1;
 
-        ChangeMusicVolume(volumeMusic);
-        ChangeSoundVolume(volumeSound);
+        ChangeMusicVolume(PlayerPrefs.GetFloat(playerPrefsSaveIndexMusic, 1));
+        ChangeSoundVolume(PlayerPrefs.GetFloat(playerPrefsSaveIndexSound, 1));
     }
 
     void Update() {
@@ -141,13 +147,13 @@ public class AudioManager : MonoBehaviour {
                 if (audioManagerSources[i].Source.volume >= audioManagerSources[i].VolumeValue || FadeTime <= 0) {
                     audioManagerSources[i].Source.volume = audioManagerSources[i].VolumeValue;
                 }
-            } else if (audioManagerSources[i].Source.volume > audioManagerSources[i].VolumeValue) {
+            } else if (audioManagerSources[i].Source.volume >= audioManagerSources[i].VolumeValue) {
                 audioManagerSources[i].Source.volume -= Time.deltaTime * 1 / FadeTime * volumeMusic;
                 if (audioManagerSources[i].Source.volume <= audioManagerSources[i].VolumeValue || FadeTime <= 0) {
                     audioManagerSources[i].Source.volume = audioManagerSources[i].VolumeValue;
 
-                    // Only fade-outs to the target remove the source; removing inside the loop
-                    // skips the next source for this frame.
+                    // Only fade-outs to the target remove the source, also one already at the
+                    // target; removing inside the loop skips the next source for this frame.
                     if (audioManagerSources[i].DestroyAfterFading) {
                         Destroy(audioManagerSources[i].Source);
                         audioManagerSources.RemoveAt(i);
@@ -184,14 +190,14 @@ public class AudioManager : MonoBehaviour {
         audioSource.loop = true;
         audioSource.volume = 0f;
         audioSource.Play();
+        // With music off the source is disabled like the others, until ChangeMusicVolume enables it.
+        audioSource.enabled = musicActive;
 
         //Container zuweisen
         AudioManagerSource audioSourceContainer = new AudioManagerSource();
         audioSourceContainer.Id = Instance.newId;
         audioSourceContainer.Source = audioSource;
-        // With music off the target is 0, so the track plays inaudibly until ChangeMusicVolume
-        // rescales it.
-        audioSourceContainer.VolumeValue = musicActive ? volumeModification * volumeMusic : 0f;
+        audioSourceContainer.VolumeValue = volumeModification * volumeMusic;
         audioSourceContainer.DestroyAfterFading = false;
 
         //Zum AudioManager hinzufügen

@@ -190,4 +190,21 @@ public class StartTests
             Assert.Single(game.Server.Received("user__getSupportLink"));
         }
     }
+
+    [Fact]
+    public void SoundSwitchedOnAfterAStartWithItOffSetsTheStablesVolume()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.Run("tap farmhouse");
+            game.Run("click GUIProfileStats.OnClickAudioSettings");
+            game.Run("type GUIAudioSettings.sliderSound 0");
+
+            game.Restart();
+            game.Run("tap farmhouse");
+            game.Run("click GUIProfileStats.OnClickAudioSettings");
+            game.Run("type GUIAudioSettings.sliderSound 0.5");
+            Assert.Equal(0.5f, AudioManager.AmbientAudioSources.Single().volume);
+        }
+    }
 }
