@@ -55,7 +55,8 @@ public class AudioSourceAmbient : MonoBehaviour
             // timing keeps running.
             if (AudioManager.GetSoundVolume() > 0)
             {
-                audioSource.Play();
+                // A one-shot keeps playing when SetNewPlayCounter swaps the clip below.
+                audioSource.PlayOneShot(audioSource.clip);
             }
 
             SetNewPlayCounter();
