@@ -85,10 +85,11 @@ public class AudioPlaylistManager : MonoBehaviour {
     /// </summary>
     private void GetNewClip() {
         int index = ActualPlayedClipIndex + 1;
+        int playedIndex = ActualPlayedClipIndex;
 
         // SetNewClip changes ActualPlayedClipIndex to index, which ends the loop. If no other
-        // track is enabled, the search ends when it reaches the current one again without loading
-        // anything.
+        // track is enabled, the search ends when it reaches the current one again, which then
+        // starts again if it is enabled.
         while (index != ActualPlayedClipIndex) {
             if (index >= musicNames.Count) {
                 index = 0;
@@ -97,6 +98,9 @@ public class AudioPlaylistManager : MonoBehaviour {
             } else {
                 index++;
             }
+        }
+        if (ActualPlayedClipIndex == playedIndex && index < musicNames.Count && PlayerPrefs.GetInt(playerPrefsPlaylistIndex + musicNames[index], 1) == 1) {
+            SetNewClip(index);
         }
 
         // Turns Update off when nothing could be loaded; it can only turn it off, never on.
@@ -169,7 +173,7 @@ public class AudioPlaylistManager : MonoBehaviour {
         PlayerPrefs.SetInt(instance.playerPrefsPlaylistIndex + musicName, active ? 1 : 0);
 
         // Disabling the playing track skips to the next enabled one at once.
-        if (!active && musicName == ActualPlayedClip.name) {
+        if (!active && ActualPlayedClip != null && musicName == ActualPlayedClip.name) {
             instance.GetNewClip();
         }
     }
