@@ -100,7 +100,8 @@ public class BuildingStable : BuildingMoveable
         {
             int newAmount = animal.Amount - animals.Count;
 
-            for (int i = 0; i < newAmount; i++)
+            // Animals beyond the free spawn points are owned but not shown.
+            for (int i = 0; i < newAmount && animals.Count < AnimalSpawnPoints.Count; i++)
             {
                 GameObject animalGO = (GameObject)Resources.Load("Animals/Animal" + animal.ID);
                 if (animalGO != null)
@@ -108,8 +109,7 @@ public class BuildingStable : BuildingMoveable
                     Animal instantiatedAnimal = ((GameObject)Instantiate(animalGO)).GetComponent<Animal>();
 
                     int randomSpawnPointNumber = 0;
-                    // Picks random free spawn points; it never ends if there are more animals than
-                    // spawn points.
+                    // Picks random free spawn points.
                     do
                     {
                         randomSpawnPointNumber = Random.Range(0, AnimalSpawnPoints.Count);
@@ -135,7 +135,7 @@ public class BuildingStable : BuildingMoveable
         else if (!gameStart)
         {
             // Removes at most one animal per call, the last one added, and never at game start.
-            if (animal == null || animals.Count > animal.Amount)
+            if (animals.Count > 0 && (animal == null || animals.Count > animal.Amount))
             {
                 Animal lastAnimal = animals[animals.Count - 1];
                 animals.Remove(lastAnimal);
@@ -213,7 +213,7 @@ public class BuildingStable : BuildingMoveable
         RaycastHit hit;
         // Raycasts only onto the floor layer to find where the player points.
         int layerMask = 1 << LayerMask.NameToLayer("Floor");
-        if (Physics.Raycast(Camera.main.ScreenPointToRay(InputManager.LastPosition), out hit, Mathf.Infinity, layerMask))
+        if (animals.Count > 0 && Physics.Raycast(Camera.main.ScreenPointToRay(InputManager.LastPosition), out hit, Mathf.Infinity, layerMask))
         {
             // Lean animals come first, nearest to the pointer first, fat ones last; animal 0 gets
             // the highlight.
@@ -237,7 +237,6 @@ public class BuildingStable : BuildingMoveable
                 }
             });
 
-            // Fails if the stable has no animals.
             animals[0].transform.localScale = Vector3.one * 1.5f;
             for (int i = 1; i < animals.Count; i++)
             {

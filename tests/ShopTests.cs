@@ -106,6 +106,21 @@ public class ShopTests
     }
 
     [Fact]
+    public void AnAnimalBeyondTheStablesSpawnPointsIsOwnedAndTheGameGoesOn()
+    {
+        using (GameSession game = Farm(farm => farm["structures"][6]["animals"][0]["animal_amount"] = 6))
+        {
+            game.Run("click GUIActionBar.OnClickShop");
+            game.Run("click GUIShop.OnClickAnimals");
+            game.Run("click GUIShopElement#1.OnClickBuy");
+            game.Run("click GUIShopInfo.OnClickBuy");
+
+            Assert.Equal(7, ProductionManager.Animals.Single(animal => animal.BuildingID == 7).Amount);
+            Assert.Equal(6, UnityEngine.Engine.Objects.Count(o => o.name.StartsWith("Animal60") && o.activeInHierarchy));
+        }
+    }
+
+    [Fact]
     public void ShortOfMoneyOpensTheCoinConverterAndShortOfDiamondsTheDiamondShop()
     {
         using (GameSession game = Farm(farm =>
