@@ -22,6 +22,13 @@ public class UIDigitIncrement : MonoBehaviour {
     }
   }
 
+  private void OnDisable() {
+    // Deactivating stops a running animation, so the last queued value is set at once.
+    if (incrementElements.Count > 0) {
+      ChangeValueImmediately(incrementElements[incrementElements.Count - 1].NewValue);
+    }
+  }
+
   public void ChangeValueImmediately(int newValue) {
     if (activeCoroutine != null) {
       StopCoroutine(activeCoroutine);
@@ -33,6 +40,9 @@ public class UIDigitIncrement : MonoBehaviour {
     }
     if (simpleBar != null) {
       simpleBar.CurrentValue = newValue;
+    }
+    if (labelDigitChange != null) {
+      labelDigitChange.gameObject.SetActive(false);
     }
   }
 

@@ -310,6 +310,23 @@ public class FriendsTests
     }
 
     [Fact]
+    public void TheMoneyCounterHiddenWhileCountingShowsTheNewMoneyWhenShownAgain()
+    {
+        using (GameSession game = new GameSession())
+        {
+            game.Run("click GUIActionBar.OnClickRelations");
+            game.Run("click GUIRelationsElement#1.OnClickVisitFriend");
+            game.Run("click BuildingMarketplace.Action");
+            game.Run("click GUIMarketplaceFriendFarmSlotElement#1.OnConfirm");
+            game.Run("click GUIMarketplaceFriendFarmOverview.Close");
+            game.Run("click BuildingMarketplace.Action");
+            game.Run("wait 3");
+
+            Assert.Contains("window GUIPlayerData | 538 | 538 / 0 | 21 |", game.Run("show"));
+        }
+    }
+
+    [Fact]
     public void OfferSoldInTheMeantimeShowsTooSlowAndAFreshStall()
     {
         using (GameSession game = new GameSession())
