@@ -41,6 +41,7 @@ public class CameraController : MonoBehaviour
 
     private IEnumerator actualRotationCoroutine;       // references to current running coroutines
     private IEnumerator actualMoveCoroutine;
+    private bool isActiveAfterMove;                     // was input on before the move animations started
 
     /// <summary>
     /// Sets the CameraController active or not. if it is deactivated it does not work.
@@ -159,8 +160,11 @@ public class CameraController : MonoBehaviour
     /// <param name="position"></param>
     public static void RotateAround(float speed, Vector3 position)
     {
-        // The previous rotate-around coroutine is not stopped here, so calling twice runs two
-        // rotations at once.
+        if (instance.actualRotationCoroutine != null)
+        {
+            instance.StopCoroutine(instance.actualRotationCoroutine);
+        }
+
         instance.actualRotationCoroutine = instance.RotateAroundCoroutine(speed, position);
         instance.StartCoroutine(instance.actualRotationCoroutine);
     }
@@ -367,7 +371,8 @@ public class CameraController : MonoBehaviour
     private IEnumerator MoveToPositionCoroutine(Vector3? position, Quaternion? rotation, float time)
     {
         // Input is disabled for the animation so drags cannot fight it; it is re-enabled at the
-        // end.
+        // end if it was on before this animation or a stopped one it replaces.
+        isActiveAfterMove |= isActive;
         SetActive(false);
 
         float timer = 0f;
@@ -399,7 +404,11 @@ public class CameraController : MonoBehaviour
 
         // Stopping this coroutine from outside skips these lines, leaving the controller inactive
         // until SetActive(true) is called.
-        SetActive(true);
+        if (isActiveAfterMove)
+        {
+            SetActive(true);
+        }
+        isActiveAfterMove = false;
         isInAction = false;
     }
 
