@@ -32,11 +32,11 @@ public class Culling : MonoBehaviour
     {
         if (scripsToDeactivate != null)
         {
-            scripsToDeactivate.ForEach(obj => { obj.enabled = true; });
+            scripsToDeactivate.ForEach(obj => { if (obj != null) obj.enabled = true; });
         }
         if (gameObjectsToDeactivate != null)
         {
-            gameObjectsToDeactivate.ForEach(obj => { obj.SetActive(true); });
+            gameObjectsToDeactivate.ForEach(obj => { if (obj != null) obj.SetActive(true); });
         }
     }
 
