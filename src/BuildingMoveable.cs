@@ -196,24 +196,22 @@ public class BuildingMoveable : Building
                 {
                     case 0:
                         {
-                            // Uses unrotated Size, so on a rotated non-square building the arrows
-                            // are offset by the other side's length.
-                            arrow.transform.position = new Vector3(transform.position.x, 0, transform.position.z + data.Size.y);
+                            arrow.transform.position = new Vector3(transform.position.x, 0, transform.position.z + data.SizeWithRotation.y);
                             break;
                         }
                     case 1:
                         {
-                            arrow.transform.position = new Vector3(transform.position.x + data.Size.x, 0, transform.position.z);
+                            arrow.transform.position = new Vector3(transform.position.x + data.SizeWithRotation.x, 0, transform.position.z);
                             break;
                         }
                     case 2:
                         {
-                            arrow.transform.position = new Vector3(transform.position.x, 0, transform.position.z - data.Size.y);
+                            arrow.transform.position = new Vector3(transform.position.x, 0, transform.position.z - data.SizeWithRotation.y);
                             break;
                         }
                     case 3:
                         {
-                            arrow.transform.position = new Vector3(transform.position.x - data.Size.x, 0, transform.position.z);
+                            arrow.transform.position = new Vector3(transform.position.x - data.SizeWithRotation.x, 0, transform.position.z);
                             break;
                         }
                 }

@@ -41,12 +41,17 @@ public class Easteregg : Building
             // Ends the shake after about five seconds.
             isActive &= timer >= 0;
 
-            // The sign flips every frame, so the yaw swings by 0.15 degrees back and forth without
-            // drifting.
+            // The sign flips every frame, so the yaw swings by 0.15 degrees back and forth.
             Camera.main.transform.localEulerAngles += new Vector3(0, 0.15f * value, 0);
             value *= -1;
 
             yield return null;
+        }
+
+        // After an odd number of frames the last swing is taken back.
+        if (value > 0)
+        {
+            Camera.main.transform.localEulerAngles += new Vector3(0, 0.15f * value, 0);
         }
     }
 }
