@@ -135,7 +135,7 @@ namespace GameServer
             }
             else
             {
-                // No "buyToolbox" here: the client would add the itemChanges a second time.
+                // Items come with no "response": OpenGiftCallback adds the itemChanges itself.
                 ChangeItems(answer, (JsonArray)gift["items"]);
             }
             return Repeating(answer);
