@@ -21,7 +21,7 @@ public class GUITruckAccelerate : GUIBase
 
     public void OnClickAccelerate()
     {
-        // The cost is shown in the diamond label, yet it is compared against the player's coins.
+        // The cost is shown in the diamond label and compared against the player's coins, the diamonds.
         if (GameManager.Player.Coins >= cost)
         {
             TradingManager.AccelerateTruckRequest();
