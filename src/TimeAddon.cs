@@ -111,7 +111,7 @@ public static class TimeAddon
 
     public static string ConvertUnixToDateString(int unixTime, string format)
     {
-        return string.Format("{0:" + format + "}", ConvertUnixToDateTime(unixTime));
+        return ConvertUnixToDateTime(unixTime).ToString(format);
     }
 
     public static int? ConvertDateStringToUnix(string dateString, string format)
